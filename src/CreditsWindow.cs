@@ -18,7 +18,7 @@ public class CreditsWindow : Window
 		// Credits pops itself first, then the next screen is pushed at the same display index.
 		PopSelf();
 		
-		if ( oNextScreen != WindowID.ID.NONE)
+		if ( oNextScreen != WindowID.ID.None)
 		{
 			Singleton<WindowsManager>.Instance.PushWindow(oNextScreen, 0, null, "Windows", GetDisplayIndex());
 		}

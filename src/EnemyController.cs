@@ -394,7 +394,7 @@ public class EnemyController : MovingObject
 
     void StopRunWalk()
     {
-        FeedbackManager.Instance.addFeedback(_HipsTr, FeedbackManager.FeedbackType.Vanish);
+        FeedbackManager.Instance.addFeedback(_HipsTr, FeedbackManager.FeedbackType.Vanish, string.Empty);
     }
     #endregion
 }

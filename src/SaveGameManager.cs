@@ -169,6 +169,7 @@ public class SaveGameManager : Singleton<SaveGameManager> {
                 o_Stream = new MemoryStream();
                 // A stream that fails to decrypt is also reported as no data.
                 DataTransform.Decrypt(reader, o_Stream);
+                o_Stream.Seek(0, SeekOrigin.Begin);
             }
             catch (Exception e)
             {
