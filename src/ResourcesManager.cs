@@ -66,7 +66,7 @@ public class ResourcesManager : Singleton<ResourcesManager>
             // The timeout uses real time, so it still runs out while the game is paused through
             // the time scale.
             m_TimeToClose = Time.realtimeSinceStartup + BaseOpenedBundleTime;
-            inscriptionQty = 0;
+            inscriptionQty = 1;
             m_ForcedToClose = false;
         }
 
