@@ -219,9 +219,9 @@ static class Game
     /// <summary>Taps a breakable or creature, walking to its room first, and lets the interaction run.</summary>
     public static void Use(Component target, float seconds = 3f)
     {
+        s_Watch = Log.ToString().Length;
         WalkTo(target.transform.position);
         CloseTutorials();
-        s_Watch = Log.ToString().Length;
         Tap(target.transform.position + new Vector3(0f, 0.5f, 0f));
         Run(seconds);
     }
