@@ -1,0 +1,80 @@
+using UnityEngine;
+using Xunit;
+
+public class EnemyTests
+{
+    /// <summary>An ogre as a level designer would place one: the levels themselves spawn none.</summary>
+    static EnemyController PlaceOgre(Vector3 position)
+    {
+        GameObject ogre = new GameObject("Ogre");
+        ogre.SetActive(false);
+        ogre.layer = LayerMask.NameToLayer("Enemy");
+        BoxCollider box = ogre.AddComponent<BoxCollider>();
+        box.center = new Vector3(0f, 1.1f, 0f);
+        box.size = new Vector3(1f, 1.8f, 1f);
+        ogre.AddComponent<Rigidbody>();
+        EnemyController enemy = ogre.AddComponent<EnemyController>();
+        enemy.oEmiter = ogre.AddComponent<ParticleSystem>();
+        enemy.oShadow = new GameObject("Shadow");
+        enemy.oShadow.transform.parent = ogre.transform;
+        GameObject model = new GameObject("Model");
+        model.transform.parent = ogre.transform;
+        model.AddComponent<Animator>();
+        enemy.oMecanimEnemy = model.AddComponent<MecanimControl>();
+        enemy._HipsTr = model.transform;
+        enemy.m_MaxHP = 3f;
+        enemy.m_AttackPower = 1;
+        enemy.m_DetectRange = 8f;
+        enemy.m_AttackRange = 2f;
+        enemy.m_StartFreeroamRange = 12f;
+        ogre.transform.parent = LevelBuilder.Instance.transform;
+        ogre.transform.position = position;
+        ogre.SetActive(true);
+        enemy.InitAbstract(0f, ogre.transform, 0, 0);
+        LevelBuilder.Instance.m_EnemyRef.Add(enemy);
+        return enemy;
+    }
+
+    [Fact]
+    public void OgreWakesNearThePlayerChasesStrikesAndDiesOpeningTheBossDoor()
+    {
+        Game.Start(3);
+        Game.EnterLevel(0);
+        Room room = Game.RoomAt(Game.Player.transform.position);
+        Vector3 center = room._transform.position;
+        Game.TapUntilNear(center + new Vector3(-3f, 0f, -3f), 1f);
+        EnemyController ogre = PlaceOgre(center + new Vector3(3f, 0f, 3f));
+        Game.Press(WindowID.ID.Hud, "Pause");
+        Game.Run(1f);
+        Game.Press(WindowID.ID.PausePopup, "Resume");
+        Game.Run(1f);
+        Assert.False(ogre.bIsActive);
+        Game.Tap(center + new Vector3(-2.5f, 0f, -3f));
+        Game.Run(1f);
+        Assert.True(ogre.bIsActive);
+
+        int from = 0;
+        Game.NewLog(ref from);
+        float hp = Game.Player.m_HP;
+        for (int frame = 0; frame < 600 && Game.Player.m_HP == hp; frame++)
+        {
+            EngineHost.Step(Game.FRAME);
+        }
+        Assert.Equal(hp - 1f, Game.Player.m_HP);
+        Assert.Contains("Spotted by 1 enemies", Game.NewLog(ref from));
+        Assert.True(Vector3.Distance(ogre.transform.position, Game.Player.transform.position) < 3f);
+
+        Game.Run(2.5f);
+        ogre.Hurt(1, Game.Player.transform.position);
+        Assert.True(ogre.bIsDead);
+        Assert.False(ogre.collider.enabled);
+        Assert.Single(Game.All<HpPotion>());
+        Assert.Empty(LevelBuilder.Instance.m_EnemyRef);
+        Game.Run(0.5f);
+        Assert.NotNull(Game.Window<TutorialPopup>(WindowID.ID.TutorialPopup));
+        Assert.Contains("play mi_pmp_gate", Game.NewLog(ref from));
+        Game.CloseTutorials();
+        Game.Run(1f);
+        Assert.Contains("FeedbackVanish(Clone)", Game.All<Feedback>().ConvertAll(f => f.name));
+    }
+}
