@@ -71,19 +71,6 @@ namespace UnityEngine
             return true;
         }
 
-        public void Stop()
-        {
-            foreach (AnimationState s in m_States)
-            {
-                s.m_Playing = false;
-            }
-        }
-
-        public bool isPlaying
-        {
-            get { return m_States.Exists(s => s.m_Playing); }
-        }
-
         public bool IsPlaying(string clipName)
         {
             return m_States.Exists(s => s.m_Playing && s.name == clipName);
@@ -180,16 +167,8 @@ namespace UnityEngine
             }
         }
 
-        float GetParam(string paramName)
-        {
-            int i = m_ParamNames.IndexOf(paramName);
-            return i < 0 ? 0f : m_ParamValues[i];
-        }
-
         public void SetFloat(string paramName, float value) { SetParam(paramName, value); }
-        public float GetFloat(string paramName) { return GetParam(paramName); }
         public void SetBool(string paramName, bool value) { SetParam(paramName, value ? 1f : 0f); }
-        public bool GetBool(string paramName) { return GetParam(paramName) != 0f; }
 
         /// <summary>CRC-32 of the name, as Unity hashes its animator states.</summary>
         public static int StringToHash(string name)
@@ -231,7 +210,6 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        public bool enabled = true;
         public Material material = new Material();
     }
 

@@ -23,11 +23,6 @@ namespace UnityEngine
             get { return Engine.s_CurrentScene; }
         }
 
-        public static int FrameCount
-        {
-            get { return Engine.s_Frame; }
-        }
-
         public static void RegisterScene(string name, Action build)
         {
             Engine.s_Scenes[name] = build;
@@ -61,11 +56,6 @@ namespace UnityEngine
             Input.s_Touches = touches;
         }
 
-        public static IEnumerable<GameObject> Objects
-        {
-            get { return Engine.LiveObjects(); }
-        }
-
         /// <summary>Sends OnApplicationQuit to every behaviour, as Unity does when the player closes.</summary>
         public static void Quit()
         {
@@ -78,7 +68,6 @@ namespace UnityEngine
         internal static bool s_BuildingAsset;
         internal static bool s_DeferAwake;
         internal static string s_CurrentScene = string.Empty;
-        internal static int s_Frame;
         internal static Dictionary<string, Action> s_Scenes = new Dictionary<string, Action>();
         internal static Dictionary<string, Func<GameObject>> s_PrefabBuilders = new Dictionary<string, Func<GameObject>>();
         static Dictionary<string, GameObject> s_Prefabs = new Dictionary<string, GameObject>();
@@ -262,7 +251,6 @@ namespace UnityEngine
 
         internal static void Step(float dt)
         {
-            s_Frame++;
             Time.Advance(dt);
             Input.BeginFrame();
             foreach (MonoBehaviour mb in Behaviours())
@@ -444,11 +432,6 @@ namespace UnityEngine
         internal static void CancelInvoke(MonoBehaviour mb, string method)
         {
             s_Invokes.RemoveAll(e => e.m_Target == mb && (method == null || e.m_Method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour mb, string method)
-        {
-            return s_Invokes.Exists(e => e.m_Target == mb && e.m_Method == method);
         }
 
         static void RunInvokes()

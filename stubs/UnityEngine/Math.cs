@@ -35,11 +35,6 @@ namespace UnityEngine
             return new Vector2(a.x - b.x, a.y - b.y);
         }
 
-        public static Vector2 operator +(Vector2 a, Vector2 b)
-        {
-            return new Vector2(a.x + b.x, a.y + b.y);
-        }
-
         public static implicit operator Vector2(Vector3 v)
         {
             return new Vector2(v.x, v.y);
@@ -342,7 +337,6 @@ namespace UnityEngine
 
         public static Color red { get { return new Color(1f, 0f, 0f); } }
         public static Color green { get { return new Color(0f, 1f, 0f); } }
-        public static Color white { get { return new Color(1f, 1f, 1f); } }
     }
 
     public struct Color32
@@ -370,9 +364,6 @@ namespace UnityEngine
         public static float Abs(float f) { return Math.Abs(f); }
         public static int Abs(int i) { return Math.Abs(i); }
         public static float Floor(float f) { return (float)Math.Floor(f); }
-        public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
-        public static float Min(float a, float b) { return Math.Min(a, b); }
-        public static float Max(float a, float b) { return Math.Max(a, b); }
         public static int RoundToInt(float f) { return (int)Math.Round(f, MidpointRounding.ToEven); }
         public static float Clamp01(float f) { return Clamp(f, 0f, 1f); }
 
@@ -411,9 +402,5 @@ namespace UnityEngine
             return min + (float)s_Random.NextDouble() * (max - min);
         }
 
-        public static float value
-        {
-            get { return (float)s_Random.NextDouble(); }
-        }
     }
 }

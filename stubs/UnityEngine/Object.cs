@@ -126,11 +126,6 @@ namespace UnityEngine
             get { return m_Transform; }
         }
 
-        public GameObject gameObject
-        {
-            get { return this; }
-        }
-
         public bool activeSelf
         {
             get { return m_ActiveSelf; }
@@ -262,10 +257,6 @@ namespace UnityEngine
             get { return GetComponent<Camera>(); }
         }
 
-        public Renderer renderer
-        {
-            get { return GetComponent<Renderer>(); }
-        }
     }
 
     public class Component : Object
@@ -288,11 +279,6 @@ namespace UnityEngine
             set { m_GameObject.name = value; }
         }
 
-        public string tag
-        {
-            get { return m_GameObject.tag; }
-        }
-
         public Collider collider
         {
             get { return m_GameObject.collider; }
@@ -311,11 +297,6 @@ namespace UnityEngine
         public Camera camera
         {
             get { return m_GameObject.camera; }
-        }
-
-        public Renderer renderer
-        {
-            get { return m_GameObject.renderer; }
         }
 
         public T GetComponent<T>()
@@ -385,16 +366,6 @@ namespace UnityEngine
         public void CancelInvoke(string methodName)
         {
             Engine.CancelInvoke(this, methodName);
-        }
-
-        public void CancelInvoke()
-        {
-            Engine.CancelInvoke(this, null);
-        }
-
-        public bool IsInvoking(string methodName)
-        {
-            return Engine.IsInvoking(this, methodName);
         }
 
         public Coroutine StartCoroutine(IEnumerator routine)

@@ -23,11 +23,6 @@ namespace UnityEngine
         public Collider collider;
         public Vector3 point;
         public float distance;
-
-        public Transform transform
-        {
-            get { return collider.transform; }
-        }
     }
 
     public struct ContactPoint
@@ -38,7 +33,6 @@ namespace UnityEngine
     public class Collision
     {
         public GameObject gameObject;
-        public Collider collider;
         public ContactPoint[] contacts;
     }
 
@@ -260,8 +254,8 @@ namespace UnityEngine
                         {
                             string message = entered ? "OnCollisionEnter" : "OnCollisionStay";
                             ContactPoint[] contacts = { new ContactPoint { point = point } };
-                            go.SendMessage(message, new Collision { gameObject = other.gameObject, collider = other, contacts = contacts });
-                            other.gameObject.SendMessage(message, new Collision { gameObject = go, collider = mine, contacts = contacts });
+                            go.SendMessage(message, new Collision { gameObject = other.gameObject, contacts = contacts });
+                            other.gameObject.SendMessage(message, new Collision { gameObject = go, contacts = contacts });
                         }
                     }
                 }

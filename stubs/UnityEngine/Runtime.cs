@@ -38,21 +38,10 @@ namespace UnityEngine
         }
     }
 
-    public enum TouchPhase
-    {
-        Began,
-        Moved,
-        Stationary,
-        Ended,
-        Canceled
-    }
-
     public struct Touch
     {
-        public int fingerId;
         public Vector2 position;
         public Vector2 deltaPosition;
-        public TouchPhase phase;
     }
 
     public static class Input
@@ -150,7 +139,6 @@ namespace UnityEngine
 
     public class AsyncOperation
     {
-        public bool isDone;
     }
 
     public static class Application
@@ -162,25 +150,10 @@ namespace UnityEngine
             "ru", "sh", "sk", "sl", "es", "sv", "th", "tr", "uk", "vi"
         };
 
-        public static string loadedLevelName
-        {
-            get { return EngineHost.CurrentScene; }
-        }
-
-        public static void LoadLevel(string name)
-        {
-            Engine.RequestLoad(name);
-        }
-
         public static AsyncOperation LoadLevelAsync(string name)
         {
             Engine.RequestLoad(name);
             return new AsyncOperation();
-        }
-
-        public static void Quit()
-        {
-            EngineHost.Quit();
         }
 
         public static string persistentDataPath

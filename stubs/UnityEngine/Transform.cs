@@ -37,12 +37,6 @@ namespace UnityEngine
             set { m_LocalRotation = Quaternion.Euler(value); }
         }
 
-        public Vector3 eulerAngles
-        {
-            get { return rotation.eulerAngles; }
-            set { rotation = Quaternion.Euler(value); }
-        }
-
         Vector3 lossyScale
         {
             get { return m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale); }
@@ -81,11 +75,6 @@ namespace UnityEngine
         public Vector3 right
         {
             get { return rotation * Vector3.right; }
-        }
-
-        public Vector3 up
-        {
-            get { return rotation * Vector3.up; }
         }
 
         public Transform parent
@@ -130,11 +119,6 @@ namespace UnityEngine
         public int childCount
         {
             get { return m_Children.Count; }
-        }
-
-        public Transform GetChild(int index)
-        {
-            return m_Children[index];
         }
 
         public Transform Find(string childName)
