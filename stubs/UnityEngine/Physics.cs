@@ -80,9 +80,10 @@ namespace UnityEngine
         public Vector3 velocity = Vector3.zero;
         public float drag = 5f;
 
+        /// <summary>Gravity and the ground keep the game's bodies at their height, so pushes only move them across it.</summary>
         public void AddForce(Vector3 force, ForceMode mode)
         {
-            velocity += force;
+            velocity += new Vector3(force.x, 0f, force.z);
         }
     }
 
