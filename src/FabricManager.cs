@@ -19,7 +19,7 @@ public class FabricManager : Singleton<FabricManager>
     private bool m_MusicLowPass;
     private FabricManagerID.SoundEvent m_CurrentMusic = FabricManagerID.SoundEvent.NONE;
 
-    public static SoundType GetSoundType(FabricManagerID.SoundEvent i_Event)
+    private static SoundType GetSoundType(FabricManagerID.SoundEvent i_Event)
     {
         string _Name = i_Event.ToString();
         if (_Name.StartsWith("mus_") || _Name.StartsWith("stng_"))
