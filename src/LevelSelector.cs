@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 /// <summary>
 /// One button per level of LevelInfoManager, made from m_LevelButton; locked levels cannot be
-/// chosen. A chosen level is played in Gameplay.
+/// chosen. A chosen level is played in Gameplay. Reached from Pause, so it runs in normal time.
 /// </summary>
 public class LevelSelector : Window
 {
@@ -15,6 +15,7 @@ public class LevelSelector : Window
     protected override void Start()
     {
         base.Start();
+        Time.timeScale = 1f;
 
         for (int i = 0; i < Singleton<LevelInfoManager>.Instance.m_LevelInfo.Length; i++)
         {

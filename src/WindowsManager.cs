@@ -5,7 +5,8 @@ using System.Collections.Generic;
 /// Opens windows from the prefabs "&lt;layer&gt;/&lt;WindowID&gt;" under its UI root, which is kept
 /// across scene loads. A window pushed with a callback gets WindowOnFocus at once,
 /// WindowLostFocus when a "Popups" window opens after it on its display, and WindowOnFocus again
-/// when the last of those popups is removed.
+/// when the last of those popups is removed. A WindowID is open at most once per display: pushing
+/// it again takes the old one away.
 /// </summary>
 public class WindowsManager : Singleton<WindowsManager>
 {
@@ -42,6 +43,7 @@ public class WindowsManager : Singleton<WindowsManager>
             Debug.LogError("WindowsManager : no prefab " + i_Layer + "/" + i_ID);
             return 0;
         }
+        RemoveWindow(i_ID, i_DisplayIndex);
 
         GameObject _WindowObj = Instantiate(_Prefab) as GameObject;
         _WindowObj.transform.parent = m_UIRoot.transform.Find(i_Layer);

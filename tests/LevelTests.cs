@@ -272,6 +272,7 @@ public class LevelTests
         Assert.Equal("Navigation", EngineHost.CurrentScene);
         Assert.NotNull(Game.Window<LevelSelector>(WindowID.ID.LevelSelector));
         Assert.Null(Game.Window<HudWindow>(WindowID.ID.Hud));
+        Assert.Equal(1f, Time.timeScale);
     }
 
     [Fact]

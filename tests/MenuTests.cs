@@ -68,7 +68,7 @@ public class MenuTests
         Game.Press(WindowID.ID.Credits, "Back");
         Game.Run(1f);
         Assert.Null(Game.Window<CreditsWindow>(WindowID.ID.Credits));
-        Assert.NotNull(Game.Window<MainMenu>(WindowID.ID.MainMenu));
+        Assert.Single(Game.All<MainMenu>());
     }
 
     [Fact]

@@ -26,20 +26,22 @@ public class WindowsManagerTests
     }
 
     [Fact]
-    public void RemoveAndGetWorkPerDisplayOnTheTopMostWindow()
+    public void AWindowIsOpenOncePerDisplayAndGetFindsTheTopMost()
     {
         Game.Start();
         uint first = WindowsManager.Instance.PushWindow(WindowID.ID.OneButtonPopup, 0, null, "Popups", 0);
-        uint second = WindowsManager.Instance.PushWindow(WindowID.ID.OneButtonPopup, 0, null, "Popups", 0);
+        Window firstWindow = WindowsManager.Instance.GetWindow(first, 0);
         uint other = WindowsManager.Instance.PushWindow(WindowID.ID.OneButtonPopup, 0, null, "Popups", 1);
+        uint second = WindowsManager.Instance.PushWindow(WindowID.ID.OneButtonPopup, 0, null, "Popups", 0);
         Assert.True(first != second && second != other);
         Assert.Null(WindowsManager.Instance.GetWindow(other, 0));
-        Assert.Same(WindowsManager.Instance.GetWindow(other, 1), WindowsManager.Instance.GetWindow(WindowID.ID.OneButtonPopup));
+        Assert.Null(WindowsManager.Instance.GetWindow(first, 0));
+        Assert.Same(WindowsManager.Instance.GetWindow(second, 0), WindowsManager.Instance.GetWindow(WindowID.ID.OneButtonPopup));
 
         WindowsManager.Instance.RemoveWindow(WindowID.ID.OneButtonPopup, 0);
         WindowsManager.Instance.RemoveWindow(WindowID.ID.Credits, 0);
         Game.Run(Game.FRAME);
-        Assert.True(WindowsManager.Instance.GetWindow(first, 0) != null);
+        Assert.True(firstWindow == null);
         Assert.True(WindowsManager.Instance.GetWindow(second, 0) == null);
         Assert.True(WindowsManager.Instance.GetWindow(other, 1) != null);
         Assert.Equal(0u, WindowsManager.Instance.PushWindow(WindowID.ID.WorldMap, 0, null, "Windows"));
