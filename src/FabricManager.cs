@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// Posts the game's sound events to Fabric. Each event has a type from its name (mus_ and stng_
 /// are music, UI_ is sfx_in, the rest sfx) with its own mute and volume; the low-pass filter
-/// muffles the music.
+/// muffles the music. A change applies to the type's playing events at once and to its next ones.
 /// </summary>
 public class FabricManager : Singleton<FabricManager>
 {
@@ -39,31 +39,39 @@ public class FabricManager : Singleton<FabricManager>
     {
         m_TypeMute[(int)i_Type] = i_Mute;
         Debug.Log("[Fabric] " + i_Type + (i_Mute ? " muted" : " unmuted"));
+        PostToPlaying(i_Type, Fabric.EventAction.SetState);
     }
 
     /// <summary>
-    /// i_Fade asks for a gradual change; the volume applies to the type's next events either way.
+    /// i_Fade asks for a gradual change; the stand-in sets the volume at once either way.
     /// </summary>
     public void AjustVolumeByType(SoundType i_Type, float i_Volume, bool i_Fade)
     {
         m_TypeVolume[(int)i_Type] = i_Volume;
         Debug.Log("[Fabric] " + i_Type + " volume " + i_Volume + (i_Fade ? " (fade)" : ""));
+        PostToPlaying(i_Type, Fabric.EventAction.SetState);
     }
 
     public void EnableMusicLowPassFilter(bool i_Enable)
     {
         m_MusicLowPass = i_Enable;
         Debug.Log("[Fabric] music low-pass " + (i_Enable ? "on" : "off"));
+        PostToPlaying(SoundType.music, Fabric.EventAction.SetState);
     }
 
     public void StopSoundType(SoundType i_Type)
+    {
+        PostToPlaying(i_Type, Fabric.EventAction.StopSound);
+    }
+
+    private void PostToPlaying(SoundType i_Type, Fabric.EventAction i_Action)
     {
         foreach (string _Name in Fabric.EventManager.Instance.GetPlayingEvents())
         {
             FabricManagerID.SoundEvent _Event = (FabricManagerID.SoundEvent)System.Enum.Parse(typeof(FabricManagerID.SoundEvent), _Name);
             if (GetSoundType(_Event) == i_Type)
             {
-                Post(_Event, Fabric.EventAction.StopSound, null);
+                Post(_Event, i_Action, null);
             }
         }
     }

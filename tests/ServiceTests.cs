@@ -61,6 +61,9 @@ public class ServiceTests
         FabricManager.Instance.PlaySFX_2D(FabricManagerID.SoundEvent.mi_pmk_gold);
         FabricManager.Instance.PlayMusic(FabricManagerID.SoundEvent.mus_pmk_title, false);
         string log = Game.NewLog(ref from);
+        Assert.Contains("set mi_pmk_ambiance 2D volume 0\n", log);
+        Assert.Contains("set mus_pmk_roam 2D volume 1 low-pass\n", log);
+        Assert.Contains("set mus_pmk_roam 2D volume 1 muted low-pass\n", log);
         Assert.Contains("play mi_pmk_gold 2D volume 0\n", log);
         Assert.Contains("stop mus_pmk_roam 2D", log);
         Assert.Contains("play mus_pmk_title 2D volume 1 muted low-pass", log);
@@ -70,7 +73,10 @@ public class ServiceTests
         Game.Run(1f);
         FabricManager.Instance.PlaySFX_2D(FabricManagerID.SoundEvent.mi_pmk_gold);
         FabricManager.Instance.PlaySFX_2D(FabricManagerID.SoundEvent.UI_pmk_purchase);
-        Assert.Contains("play mi_pmk_gold 2D volume 1\n", Game.NewLog(ref from));
+        log = Game.NewLog(ref from);
+        Assert.Contains("set mus_pmk_title 2D volume 1 muted\n", log);
+        Assert.Contains("set mi_pmk_ambiance 2D volume 1\n", log);
+        Assert.Contains("play mi_pmk_gold 2D volume 1\n", log);
 
         FabricManager.Instance.StopSoundType(FabricManager.SoundType.sfx);
         Assert.False(Fabric.EventManager.Instance.IsPlaying("mi_pmk_gold"));

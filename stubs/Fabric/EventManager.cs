@@ -1,5 +1,5 @@
 // Stand-in for the Fabric audio middleware (Fabric is not here, and no sound device is needed):
-// it prints one line per audio event and keeps what is playing.
+// it prints one line per audio event and keeps what is playing, each with its volume, mute and low-pass.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -8,13 +8,23 @@ namespace Fabric
     public enum EventAction
     {
         PlaySound,
-        StopSound
+        StopSound,
+        SetState
     }
 
     public class EventManager
     {
+        class PlayingEvent
+        {
+            public string name;
+            public string source;
+            public float volume;
+            public bool muted;
+            public bool lowPass;
+        }
+
         static EventManager s_Instance;
-        List<string> m_Playing = new List<string>();
+        List<PlayingEvent> m_Playing = new List<PlayingEvent>();
 
         public static EventManager Instance
         {
@@ -28,31 +38,47 @@ namespace Fabric
             }
         }
 
-        /// <summary>Plays or stops an event, 2D when parent is null, with the volume, mute and low-pass its group has now.</summary>
+        /// <summary>
+        /// Plays or stops an event, 2D when parent is null, with the volume, mute and low-pass its group has now.
+        /// SetState gives them to the event's playing instances (all of them when parent is null), one line per instance that changes.
+        /// </summary>
         public void PostEvent(string eventName, EventAction action, GameObject parent, float volume, bool muted, bool lowPass)
         {
             string source = parent == null ? "2D" : parent.name;
-            string key = eventName + "@" + source;
+            string state = " volume " + volume.ToString("0.##") + (muted ? " muted" : "") + (lowPass ? " low-pass" : "");
+            if (action == EventAction.SetState)
+            {
+                foreach (PlayingEvent p in m_Playing)
+                {
+                    if (p.name == eventName && (parent == null || p.source == source) && (p.volume != volume || p.muted != muted || p.lowPass != lowPass))
+                    {
+                        p.volume = volume;
+                        p.muted = muted;
+                        p.lowPass = lowPass;
+                        EngineHost.Log.WriteLine("[Fabric] set " + eventName + " " + p.source + state);
+                    }
+                }
+                return;
+            }
             if (action == EventAction.PlaySound)
             {
-                m_Playing.Add(key);
+                m_Playing.Add(new PlayingEvent { name = eventName, source = source, volume = volume, muted = muted, lowPass = lowPass });
             }
             else
             {
-                m_Playing.RemoveAll(k => k == key || (parent == null && k.StartsWith(eventName + "@")));
+                m_Playing.RemoveAll(p => p.name == eventName && (parent == null || p.source == source));
             }
-            EngineHost.Log.WriteLine("[Fabric] " + (action == EventAction.PlaySound ? "play " : "stop ") + eventName + " " + source + " volume " + volume.ToString("0.##") + (muted ? " muted" : "") + (lowPass ? " low-pass" : ""));
+            EngineHost.Log.WriteLine("[Fabric] " + (action == EventAction.PlaySound ? "play " : "stop ") + eventName + " " + source + state);
         }
 
         public List<string> GetPlayingEvents()
         {
             List<string> names = new List<string>();
-            foreach (string k in m_Playing)
+            foreach (PlayingEvent p in m_Playing)
             {
-                string n = k.Substring(0, k.IndexOf('@'));
-                if (!names.Contains(n))
+                if (!names.Contains(p.name))
                 {
-                    names.Add(n);
+                    names.Add(p.name);
                 }
             }
             return names;
@@ -60,7 +86,7 @@ namespace Fabric
 
         public bool IsPlaying(string eventName)
         {
-            return m_Playing.Exists(k => k.StartsWith(eventName + "@"));
+            return m_Playing.Exists(p => p.name == eventName);
         }
     }
 }
