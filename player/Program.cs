@@ -71,9 +71,10 @@ public static class Program
                 break;
             case "pinch/2":
                 float d = Number(words[1]);
+                float apart = 200f + Math.Max(d, 0f);
                 EngineHost.SetTouches(
-                    new Touch { position = new Vector2(540f - d / 2f, 360f), deltaPosition = new Vector2(-d / 2f, 0f) },
-                    new Touch { position = new Vector2(740f + d / 2f, 360f), deltaPosition = new Vector2(d / 2f, 0f) });
+                    new Touch { position = new Vector2(640f - apart / 2f, 360f), deltaPosition = new Vector2(-d / 2f, 0f) },
+                    new Touch { position = new Vector2(640f + apart / 2f, 360f), deltaPosition = new Vector2(d / 2f, 0f) });
                 EngineHost.Step(FRAME);
                 EngineHost.SetTouches();
                 break;
@@ -137,7 +138,7 @@ public static class Program
     static void Find(string componentName)
     {
         Type type = typeof(SceneContent).Assembly.GetType(componentName) ?? typeof(GameObject).Assembly.GetType("UnityEngine." + componentName) ?? typeof(GameObject).Assembly.GetType(componentName);
-        if (type == null)
+        if (type == null || !typeof(Component).IsAssignableFrom(type))
         {
             Console.WriteLine("? no component " + componentName);
             return;

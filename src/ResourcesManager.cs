@@ -305,6 +305,9 @@ public class ResourcesManager : Singleton<ResourcesManager>
                 i_Success(i_BundleName, false);
             }
         }
+
+        // Decrease the request count
+        m_OpenedBundle[i_BundleName].m_InscriptionQty--;
     }
 
     /// <summary>

@@ -136,11 +136,12 @@ public class LevelTests
         Game.NewLog(ref from);
         Game.Tap(beyond);
         Game.Run(1.5f);
-        Assert.True(door.oKeyFx.activeSelf && door.oCrystalMissing_1.activeSelf && !door.oCrystalMissing_2.activeSelf);
+        Assert.True(door.oCrystalMissing_1.activeInHierarchy && !door.oCrystalMissing_2.activeSelf);
         Assert.Contains("play mi_pmk_doorLocked", Game.NewLog(ref from));
 
         Game.Player.KeyBlue = 1;
         Game.Run(3f);
+        Assert.False(door.oCrystalMissing_1.activeInHierarchy);
         Game.TapUntilNear(before._transform.position + new Vector3(-1f, 0f, -1.5f), 1f);
         Game.Tap(beyond);
         Game.Run(3f);

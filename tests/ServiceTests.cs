@@ -119,5 +119,15 @@ public class ServiceTests
         ResourcesManager.Instance.PreLoadBundle(Path.Combine(bundle, "missing"), 1, delegate (string name, bool ok) { preload += ok; });
         Game.Run(Game.FRAME);
         Assert.Equal("TrueFalse", preload);
+
+        ResourcesManager.Instance.GetResource("UI", "Icon", typeof(TextAsset), callback, "forced", true);
+        Game.Run(3 * Game.FRAME);
+        Directory.Delete(bundle, true);
+        int from = 0;
+        Game.NewLog(ref from);
+        ResourcesManager.Instance.GetResource("UI", "Icon", typeof(TextAsset), callback, "reopened", false);
+        Game.Run(Game.FRAME);
+        Assert.Equal("reopened:null", loaded);
+        Assert.Contains("Unable to open bundle : " + bundle, Game.NewLog(ref from));
     }
 }

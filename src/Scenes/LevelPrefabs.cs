@@ -238,8 +238,8 @@ public static partial class SceneContent
         _Enchantable.s_Failed = "Failed";
         _Enchantable._animation = Anim(_Obj, "Processing", "Enchanted", "Failed", "Disenchanted");
         _Enchantable._PolutionAnimation = Anim(Obj("Pollution", _Root), "fxObjectiveEnchantOUT");
-        _Enchantable.oFaceCamera = Obj("Billboard", _Root, 0f, 2.5f, 0f).AddComponent<FaceCamera>();
-        _Enchantable.oMissingFx = Hidden("MissingFx", _Enchantable.oFaceCamera.transform);
+        _Enchantable.oMissingFx = Hidden("MissingFx", _Root);
+        _Enchantable.oFaceCamera = Obj("Billboard", _Enchantable.oMissingFx.transform, 0f, 2.5f, 0f).AddComponent<FaceCamera>();
         GameObject[] _Missing = Hiddens("CrystalMissing_", _Enchantable.oFaceCamera.transform, 5);
         _Enchantable.oCrystalMissing_1 = _Missing[0];
         _Enchantable.oCrystalMissing_2 = _Missing[1];
@@ -297,7 +297,7 @@ public static partial class SceneContent
             Box(_Door.oRigidDoor, new Vector3(0f, 1f, 0f), new Vector3(0.5f, 2f, ROOM_SIZE));
         }
         _Door.oKeyFx = Hidden("KeyFx", _Obj.transform);
-        _Door.oFaceCamera = Obj("Billboard", _Obj.transform, 0f, 2.5f, 0f).AddComponent<FaceCamera>();
+        _Door.oFaceCamera = Obj("Billboard", _Door.oKeyFx.transform, 0f, 2.5f, 0f).AddComponent<FaceCamera>();
         _Door.m_KeyScript = _Door.oFaceCamera;
         _Door.oTreeMissing = Hidden("TreeMissing", _Door.oFaceCamera.transform);
         GameObject[] _Missing = Hiddens("CrystalMissing_", _Door.oFaceCamera.transform, 5);
