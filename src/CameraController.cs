@@ -151,9 +151,12 @@ public class CameraController : MonoBehaviour {
                 PanTotarget();
             }
 
-            oApplicationManagerPos = m_Target.position;
-            oApplicationManagerPos.y = m_Target.position.y + oOffset.y;
-            oApplicationManager.position = oApplicationManagerPos;
+            if (m_Target != null)
+            {
+                oApplicationManagerPos = m_Target.position;
+                oApplicationManagerPos.y = m_Target.position.y + oOffset.y;
+                oApplicationManager.position = oApplicationManagerPos;
+            }
         }
         else if (bForcePan)
         {

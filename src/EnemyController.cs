@@ -143,8 +143,6 @@ public class EnemyController : MovingObject
 
     #region "FUNCTIONS – STATES"
     void StateDeath_Enter() {
-        // Releases the count added when this enemy spotted the player.
-        GameplayManager.Instance.SpottedByEnemies--;
     }
     //FreeRoam
     void StateFreeroam_Enter() {
@@ -319,6 +317,8 @@ public class EnemyController : MovingObject
               }
               else
               {
+                  // Player dead: release the spotted count before roaming.
+                  GameplayManager.Instance.SpottedByEnemies--;
                   oMecanimEnemy.SetTarget(1432961145);
                   m_SM.SetState((int)States.Freeroam);
               }
@@ -378,6 +378,10 @@ public class EnemyController : MovingObject
 
         }
         oMecanimEnemy.SetTarget(-1546996312);
+        // Releases the count added when this enemy spotted the player, if it still holds it.
+        if (m_SM.CurrentState == (int)States.Attack || m_SM.CurrentState == (int)States.ChargeSword) {
+            GameplayManager.Instance.SpottedByEnemies--;
+        }
         m_SM.SetState((int)States.Death);
         oEmiter.enableEmission = false;
 

@@ -778,7 +778,7 @@ public class EquipmentWindow : Window
 			}
 			oAcceptBtn.isEnabled = false;
 			// After 0.5 s the gold label and stars are refreshed from the equipped items and the
-			// arrows are hidden.
+			// accept button is hidden; the arrows stay for browsing on.
 			Invoke("DisableLater", 0.5f);
 			SetStatsModifier();
 			// This saves after every successful accept, including free re-equips.

@@ -12,6 +12,7 @@ public class LocalizationManager : Singleton<LocalizationManager>
     /// These flags only limit which device language Awake may pick. Only the Western European set
     /// defaults to on.
     /// </summary>
+    [System.Serializable]
     public class LanguagesUsed
     {
         public bool Afrikaans = false;
@@ -224,7 +225,7 @@ public class LocalizationManager : Singleton<LocalizationManager>
     /// </summary>
     public bool SetLanguage(string i_Lang)
     {
-        i_Lang = i_Lang.ToUpper();
+        i_Lang = i_Lang.ToUpperInvariant();
 
         if (FindLang(i_Lang))
         {

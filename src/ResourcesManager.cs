@@ -46,7 +46,8 @@ public class ResourcesManager : Singleton<ResourcesManager>
 
     /// <summary>
     /// A bundle opened from the local cache or from the server.
-    /// It stays open until m_TimeToClose, which is pushed back on every request.
+    /// It stays open until m_TimeToClose, which is pushed back on every request, and while a
+    /// request is pending.
     /// A forced close waits until no request is pending anymore.
     /// </summary>
     private class OpenedBundle
@@ -255,7 +256,7 @@ public class ResourcesManager : Singleton<ResourcesManager>
     /// </summary>
     IEnumerator GetResourceFromBundle(string i_Key, System.Type i_Type, GetResourceCallback i_Callback, string i_LoadID, bool i_ForceCloseBundle)
     {
-		// The key must still be indexed here; the entry is looked up again after the yield.
+		// The key must still be indexed here; the entry is kept for after the yield.
 		BundleInfos bundleInfos = m_Dictionnary[i_Key];
 		WWW bundle = GetBundle(bundleInfos.m_BundleName, bundleInfos.m_BundleVersion);
         yield return bundle;
@@ -267,19 +268,19 @@ public class ResourcesManager : Singleton<ResourcesManager>
         }
         else
         {
-            Debug.LogError("Unable to open bundle : " + m_Dictionnary[i_Key].m_BundleName);
+            Debug.LogError("Unable to open bundle : " + bundleInfos.m_BundleName);
             // Callers get null when the bundle cannot be opened, so the callback must handle a
             // missing asset.
             i_Callback(i_LoadID, null);
         }
 
         // Decrease the request count
-        m_OpenedBundle[m_Dictionnary[i_Key].m_BundleName].m_InscriptionQty--;
+        m_OpenedBundle[bundleInfos.m_BundleName].m_InscriptionQty--;
 
         // Force close if needed
         if (i_ForceCloseBundle)
         {
-            m_OpenedBundle[m_Dictionnary[i_Key].m_BundleName].ForceClose();
+            m_OpenedBundle[bundleInfos.m_BundleName].ForceClose();
         }
     }
 
@@ -359,10 +360,14 @@ public class ResourcesManager : Singleton<ResourcesManager>
             // For all the opened bundles
             foreach (KeyValuePair<string, OpenedBundle> bundle in m_OpenedBundle)
             {
-                // Check if the bundle has to be closed
-				if (bundle.Value.m_TimeToClose <= Time.realtimeSinceStartup)
+                // Check if the bundle has to be closed, once no request waits on it
+				if (bundle.Value.m_TimeToClose <= Time.realtimeSinceStartup && bundle.Value.m_InscriptionQty == 0)
                 {
                     // Unload
+                    if (bundle.Value.m_Bundle.assetBundle != null)
+                    {
+                        bundle.Value.m_Bundle.assetBundle.Unload(false);
+                    }
                     bundle.Value.m_Bundle.Dispose();
                     // Erase from bundle list
                     m_OpenedBundle.Remove(bundle.Key);

@@ -148,8 +148,8 @@ public class ResultPopup : Window
 
         m_CoinTotal.text = Singleton<EquipmentManager>.Instance.Gold.ToString();
 
-        // The fade-in is treated as done right away, so the success sound plays and the window
-        // enters Update at Start.
+        // The fade-in is treated as done right away, so the success sound of a win plays and the
+        // window enters Update at Start.
         OnFadeInComplete();
     }
 
@@ -231,7 +231,10 @@ public class ResultPopup : Window
 
     public void OnFadeInComplete()
     {
-        Singleton<FabricManager>.Instance.PlaySFX_2D(FabricManagerID.SoundEvent.UI_pmk_rs_succes);
+        if (Singleton<GameplayManager>.Instance.m_win == true)
+        {
+            Singleton<FabricManager>.Instance.PlaySFX_2D(FabricManagerID.SoundEvent.UI_pmk_rs_succes);
+        }
 
         m_SM.SetState(StateMachine.State.Update);
     }

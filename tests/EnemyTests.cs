@@ -78,6 +78,32 @@ public class EnemyTests
         Assert.Contains("FeedbackVanish(Clone)", Game.All<Feedback>().ConvertAll(f => f.name));
     }
 
+    [Fact]
+    public void OgresReleaseTheirSpotWhenThePlayerDiesButNotWhenKilledUnseen()
+    {
+        Game.Start(3);
+        Game.EnterLevel(0);
+        Vector3 center = Game.RoomAt(Game.Player.transform.position)._transform.position;
+        PlaceOgre(center + new Vector3(3f, 0f, 3f));
+        EnemyController unseen = PlaceOgre(LevelBuilder.Instance.GetRoomAtIndex(6)._transform.position);
+        Game.Tap(center + new Vector3(-3f, 0f, -3f));
+        for (int frame = 0; frame < 600 && GameplayManager.Instance.SpottedByEnemies == 0; frame++)
+        {
+            EngineHost.Step(Game.FRAME);
+        }
+        unseen.Hurt(1, Game.Player.transform.position);
+        Assert.Equal(1, GameplayManager.Instance.SpottedByEnemies);
+
+        Game.Player.m_HP = 1f;
+        for (int frame = 0; frame < 600 && !Game.Player.m_IsDead; frame++)
+        {
+            EngineHost.Step(Game.FRAME);
+        }
+        Game.Run(1f);
+        Assert.True(Game.Player.m_IsDead);
+        Assert.Equal(0, GameplayManager.Instance.SpottedByEnemies);
+    }
+
     static MecanimControl Mecanim(Transform parent, string name)
     {
         GameObject model = new GameObject(name);

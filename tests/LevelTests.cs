@@ -232,6 +232,7 @@ public class LevelTests
         string log = Game.NewLog(ref from);
         Assert.Contains("[Flurry] Level_Failed_1", log);
         Assert.Contains("play stng_pmk_death", log);
+        Assert.DoesNotContain("play UI_pmk_rs_succes", log);
         Assert.True(ProgressionManager.Instance.GetLevelInfo(1).m_Lock);
 
         Game.Run(4f);

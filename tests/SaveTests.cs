@@ -39,6 +39,24 @@ public class SaveTests
         Assert.False(ProgressionManager.Instance.GetLevelInfo(1).m_Lock);
     }
 
+    class SaveInfoOfAnotherAssembly : ProgressionManager.ProgressionSaveInfo
+    {
+    }
+
+    [Fact]
+    public void SaveInfoOfATypeFromAnotherAssemblyIsReadBack()
+    {
+        MemoryStream data = new MemoryStream();
+        SaveInfoOfAnotherAssembly written = new SaveInfoOfAnotherAssembly();
+        written.m_NbGold = 77;
+        DravatroSerializerClass<ProgressionManager.ProgressionSaveInfo>.Write(new BinaryWriter(data), written);
+        data.Seek(0, SeekOrigin.Begin);
+        ProgressionManager.ProgressionSaveInfo read;
+        DravatroSerializerClass<ProgressionManager.ProgressionSaveInfo>.Read(new BinaryReader(data), out read);
+        Assert.IsType<SaveInfoOfAnotherAssembly>(read);
+        Assert.Equal(77, read.m_NbGold);
+    }
+
     [Fact]
     public void ChangedFileIsResetToTheDefaults()
     {

@@ -606,6 +606,16 @@ namespace RenvoTec
 			String lTypeName = aBinReader.ReadString();
 			System.Type lType = System.Type.GetType(lTypeName);
 
+			// The name is written without its assembly, so a type of another assembly is looked up
+			// in each loaded one.
+			foreach(System.Reflection.Assembly lAssembly in AppDomain.CurrentDomain.GetAssemblies())
+			{
+				if(lType == null)
+				{
+					lType = lAssembly.GetType(lTypeName);
+				}
+			}
+
 			if(lType == null || !typeof(TValue).IsAssignableFrom(lType))
 			{
 				throw new RenvoTecException(String.Format("Type {0} cannot be read as {1} by RenvoTec.", lTypeName, typeof(TValue).ToString()));

@@ -355,6 +355,7 @@ namespace UnityEngine
             Input.s_MouseNow = false;
             Input.s_Touches = new Touch[0];
             Physics.Reset();
+            AssetBundle.s_Loaded.Clear();
         }
 
         // ---------------------------------------------------------------- destroy

@@ -1,7 +1,8 @@
 // Stand-in for Unity's runtime services (Unity is not here): Time on the simulated clock,
 // Input fed by the host, Screen, Debug printing one line per call, Application scene loading,
 // SystemInfo, Resources (registered prefabs, then text files under Resources/), and WWW and
-// AssetBundle over a local folder that stands in for the bundle server and cache.
+// AssetBundle over a local folder that stands in for the bundle server and cache (a folder
+// opens as one bundle at a time, until that bundle is unloaded).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -245,11 +246,18 @@ namespace UnityEngine
 
     public class AssetBundle : Object
     {
+        internal static HashSet<string> s_Loaded = new HashSet<string>();
         string m_Folder;
 
         internal AssetBundle(string folder)
         {
             m_Folder = folder;
+            s_Loaded.Add(folder);
+        }
+
+        public void Unload(bool unloadAllLoadedObjects)
+        {
+            s_Loaded.Remove(m_Folder);
         }
 
         internal static TextAsset LoadText(string folder, string path)
@@ -283,7 +291,11 @@ namespace UnityEngine
         {
             string folder = url.StartsWith("file://") ? url.Substring(7) : url;
             WWW www = new WWW();
-            if (Directory.Exists(folder))
+            if (AssetBundle.s_Loaded.Contains(folder))
+            {
+                www.error = "The bundle " + url + " can't be loaded: it is already loaded";
+            }
+            else if (Directory.Exists(folder))
             {
                 www.assetBundle = new AssetBundle(folder);
             }
