@@ -108,7 +108,6 @@ public class EnemyController : MovingObject
         m_SM.AddCallback((int)States.Freeroam, StateMachine.CallbackType.LOAD, StateFreeroam_Enter);
         m_SM.AddCallback((int)States.Attack, StateMachine.CallbackType.LOAD, StateAttack_Enter);
         m_SM.AddCallback((int)States.ChargeSword, StateMachine.CallbackType.LOAD, StateChargeSword_Enter);
-        m_SM.AddCallback((int)States.Death, StateMachine.CallbackType.LOAD, StateDeath_Enter);
 
         m_SM.AddCallback((int)States.Freeroam, StateMachine.CallbackType.UPDATE, StateFreeroam_Update);
         m_SM.AddCallback((int)States.Attack, StateMachine.CallbackType.UPDATE, StateAttack_Update);
@@ -142,8 +141,6 @@ public class EnemyController : MovingObject
     #endregion
 
     #region "FUNCTIONS – STATES"
-    void StateDeath_Enter() {
-    }
     //FreeRoam
     void StateFreeroam_Enter() {
         LoosePlayer();
