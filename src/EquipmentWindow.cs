@@ -134,15 +134,15 @@ public class EquipmentWindow : Window
 				return;
 			}
 			TwoButtonPopup twoButtonPopup = NeedToPurchase();
-			twoButtonPopup.callback_1 = new TwoButtonPopup.m_CallbackEnd(AcceptPurchaseBack);
-			twoButtonPopup.callback_2 = new TwoButtonPopup.m_CallbackEnd(ReplacePurchase);
+			twoButtonPopup.callback_1 = AcceptPurchaseBack;
+			twoButtonPopup.callback_2 = ReplacePurchase;
 			return;
 		}
 		// With nothing to pay, the browsed pick is equipped and saved before leaving.
 		EquipAccept(false);
-		// oNextScreen must be set before SetState(3), because OnFadeOutComplete pushes it.
+		// oNextScreen must be set before the fade-out, because OnFadeOutComplete pushes it.
 		oNextScreen = WindowID.ID.MainMenu;
-		m_SM.SetState(3);
+		m_SM.SetState(StateMachine.State.FadeOut);
 		m_PlayerMenu.m_MecanimPrincess.SetTarget(1863214731);
 	}
 
@@ -150,7 +150,7 @@ public class EquipmentWindow : Window
 	{
 		EquipAccept(false);
 		oNextScreen = WindowID.ID.MainMenu;
-		m_SM.SetState(3);
+		m_SM.SetState(StateMachine.State.FadeOut);
 		m_PlayerMenu.m_MecanimPrincess.SetTarget(1863214731);
 	}
 
@@ -158,7 +158,7 @@ public class EquipmentWindow : Window
 	{
 		EquipAccept(false);
 		oNextScreen = WindowID.ID.LevelSelector;
-		m_SM.SetState(3);
+		m_SM.SetState(StateMachine.State.FadeOut);
 		m_PlayerMenu.m_MecanimPrincess.SetTarget(1863214731);
 	}
 
@@ -169,17 +169,17 @@ public class EquipmentWindow : Window
 	private void LockedMessage()
 	{
 		uint popupID = Singleton<WindowsManager>.Instance.PushWindow(WindowID.ID.OneButtonPopup, 0, null, "Popups");
-		OneButtonPopup obj = Singleton<WindowsManager>.Instance.GetWindow(popupID) as OneButtonPopup;
-		obj.SetInfoPopup(Singleton<LocalizationManager>.Instance.GetString("equipment_warning_title"), Singleton<LocalizationManager>.Instance.GetString("equipment_warning_locked"), " ");
-		obj.callbackEnd = new OneButtonPopup.m_CallbackEnd(AdjustBtnEnableState);
+		OneButtonPopup oneButtonPopup = Singleton<WindowsManager>.Instance.GetWindow(popupID) as OneButtonPopup;
+		oneButtonPopup.SetInfoPopup(Singleton<LocalizationManager>.Instance.GetString("equipment_warning_title"), Singleton<LocalizationManager>.Instance.GetString("equipment_warning_locked"), " ");
+		oneButtonPopup.callbackEnd = AdjustBtnEnableState;
 	}
 
 	private void CantAfford()
 	{
 		uint popupID = Singleton<WindowsManager>.Instance.PushWindow(WindowID.ID.OneButtonPopup, 0, null, "Popups");
-		OneButtonPopup obj = Singleton<WindowsManager>.Instance.GetWindow(popupID) as OneButtonPopup;
-		obj.SetInfoPopup(Singleton<LocalizationManager>.Instance.GetString("equipment_warning_title"), Singleton<LocalizationManager>.Instance.GetString("equipment_warning_toomuch"), " ");
-		obj.callbackEnd = new OneButtonPopup.m_CallbackEnd(AdjustBtnEnableState);
+		OneButtonPopup oneButtonPopup = Singleton<WindowsManager>.Instance.GetWindow(popupID) as OneButtonPopup;
+		oneButtonPopup.SetInfoPopup(Singleton<LocalizationManager>.Instance.GetString("equipment_warning_title"), Singleton<LocalizationManager>.Instance.GetString("equipment_warning_toomuch"), " ");
+		oneButtonPopup.callbackEnd = AdjustBtnEnableState;
 	}
 
 	private TwoButtonPopup NeedToPurchase()
@@ -187,7 +187,7 @@ public class EquipmentWindow : Window
 		uint popupID = Singleton<WindowsManager>.Instance.PushWindow(WindowID.ID.TwoButtonPopup, 0, null, "Popups");
 		TwoButtonPopup twoButtonPopup = Singleton<WindowsManager>.Instance.GetWindow(popupID) as TwoButtonPopup;
 		twoButtonPopup.SetInfoPopup(Singleton<LocalizationManager>.Instance.GetString("equipment_warning_title"), Singleton<LocalizationManager>.Instance.GetString("equipment_warning_payfor"), Singleton<LocalizationManager>.Instance.GetString("equipment_warning_btn_ok"), Singleton<LocalizationManager>.Instance.GetString("equipment_warning_btn_no"));
-		twoButtonPopup.callbackEnd = new TwoButtonPopup.m_CallbackEnd(AdjustBtnEnableState);
+		twoButtonPopup.callbackEnd = AdjustBtnEnableState;
 		return twoButtonPopup;
 	}
 
@@ -206,21 +206,21 @@ public class EquipmentWindow : Window
 				return;
 			}
 			TwoButtonPopup twoButtonPopup = NeedToPurchase();
-			twoButtonPopup.callback_1 = new TwoButtonPopup.m_CallbackEnd(AcceptPurchaseNext);
-			twoButtonPopup.callback_2 = new TwoButtonPopup.m_CallbackEnd(ReplacePurchase);
+			twoButtonPopup.callback_1 = AcceptPurchaseNext;
+			twoButtonPopup.callback_2 = ReplacePurchase;
 			return;
 		}
 		EquipAccept(false);
 		oNextScreen = WindowID.ID.LevelSelector;
-		m_SM.SetState(3);
+		m_SM.SetState(StateMachine.State.FadeOut);
 		m_PlayerMenu.m_MecanimPrincess.SetTarget(1863214731);
 	}
 
 	public void OnFadeOutComplete()
 	{
 		Singleton<WindowsManager>.Instance.RemoveWindow(m_WindowID);
-		// A value of 0 means no follow-up window; only this window is removed.
-		if (oNextScreen != 0)
+		// None means no follow-up window; only this window is removed.
+		if (oNextScreen != WindowID.ID.None)
 		{
 			Singleton<WindowsManager>.Instance.PushWindow(oNextScreen, 0, null, "Windows");
 		}
@@ -228,7 +228,7 @@ public class EquipmentWindow : Window
 
 	public void OnFadeInComplete()
 	{
-		m_SM.SetState(2);
+		m_SM.SetState(StateMachine.State.Update);
 	}
 
 	protected override void Start()
@@ -290,7 +290,6 @@ public class EquipmentWindow : Window
 
 	public void EquipAccessory()
 	{
-		bool flag = true;
 		if (m_CurrentActive != string.Empty)
 		{
 			// An unpaid pick is dropped when switching category. The price is zeroed and the index
@@ -316,47 +315,43 @@ public class EquipmentWindow : Window
 			// This must run before m_CurrentActive changes, so the equip goes to the category
 			// being left.
 			EquipAccept(false);
-			flag = true;
 		}
-		if (flag)
+		if (m_CurrentActive == "Accessory")
 		{
-			if (m_CurrentActive == "Accessory")
-			{
-				oAccessoryBtnAnim.Play("animBtnEquipOUT");
-				oAccessoryEquip.GetComponent<UISprite>().spriteName = "btnShield_NORMAL";
-			}
-			else if (m_CurrentActive == "Wand")
-			{
-				oWandBtnAnim.Play("animBtnEquipOUT");
-				oWandEquip.GetComponent<UISprite>().spriteName = "btnShield_NORMAL";
-			}
-			else if (m_CurrentActive == "Princess")
-			{
-				oPrincessBtnAnim.Play("animBtnEquipOUT");
-				oPrincessEquip.GetComponent<UISprite>().spriteName = "btnShield_NORMAL";
-			}
-			Singleton<FabricManager>.Instance.PlaySFX_2D(FabricManagerID.SoundEvent.UI_pmk_cust_armor);
-			m_PlayerMenu.m_MecanimPrincess.SetTarget(1863214731);
-			// The index is set to the equipped item before the arrows are laid out, so they match
-			// its position.
-			m_ParseActive = Singleton<EquipmentManager>.Instance.m_Equip_Accessory;
-			ActivateEquipNavig(true);
-			// A category was already open. Gold and stars are refreshed, but the arrows stay
-			// visible.
-			if (m_CurrentActive != string.Empty)
-			{
-				DisableActive(true);
-			}
-			m_CurrentActive = "Accessory";
-			// The open category's button is disabled so it cannot be reopened. The other two are
-			// enabled.
-			oAccessoryEquip.isEnabled = false;
-			oAccessoryBtnAnim.Play("animBtnEquipIN");
-			oAccessoryEquip.GetComponent<UISprite>().spriteName = "btnShield_ACTIVE";
-			oWandEquip.isEnabled = true;
-			oPrincessEquip.isEnabled = true;
-			ActivateItem(true);
+			oAccessoryBtnAnim.Play("animBtnEquipOUT");
+			oAccessoryEquip.GetComponent<UISprite>().spriteName = "btnShield_NORMAL";
 		}
+		else if (m_CurrentActive == "Wand")
+		{
+			oWandBtnAnim.Play("animBtnEquipOUT");
+			oWandEquip.GetComponent<UISprite>().spriteName = "btnShield_NORMAL";
+		}
+		else if (m_CurrentActive == "Princess")
+		{
+			oPrincessBtnAnim.Play("animBtnEquipOUT");
+			oPrincessEquip.GetComponent<UISprite>().spriteName = "btnShield_NORMAL";
+		}
+		Singleton<FabricManager>.Instance.PlaySFX_2D(FabricManagerID.SoundEvent.UI_pmk_cust_armor);
+		m_PlayerMenu.m_MecanimPrincess.SetTarget(1863214731);
+		// The index is set to the equipped item before the arrows are laid out, so they match
+		// its position.
+		m_ParseActive = Singleton<EquipmentManager>.Instance.m_Equip_Accessory;
+		ActivateEquipNavig(true);
+		// A category was already open. Gold and stars are refreshed, but the arrows stay
+		// visible.
+		if (m_CurrentActive != string.Empty)
+		{
+			DisableActive(true);
+		}
+		m_CurrentActive = "Accessory";
+		// The open category's button is disabled so it cannot be reopened. The other two are
+		// enabled.
+		oAccessoryEquip.isEnabled = false;
+		oAccessoryBtnAnim.Play("animBtnEquipIN");
+		oAccessoryEquip.GetComponent<UISprite>().spriteName = "btnShield_ACTIVE";
+		oWandEquip.isEnabled = true;
+		oPrincessEquip.isEnabled = true;
+		ActivateItem(true);
 	}
 
 	private void PurchaseEquipAccessory()
@@ -367,7 +362,6 @@ public class EquipmentWindow : Window
 
 	public void EquipWand()
 	{
-		bool flag = true;
 		if (m_CurrentActive != string.Empty)
 		{
 			if (m_BuyPrice != 0)
@@ -387,41 +381,37 @@ public class EquipmentWindow : Window
 				}
 			}
 			EquipAccept(false);
-			flag = true;
 		}
-		if (flag)
+		if (m_CurrentActive == "Accessory")
 		{
-			if (m_CurrentActive == "Accessory")
-			{
-				oAccessoryBtnAnim.Play("animBtnEquipOUT");
-				oAccessoryEquip.GetComponent<UISprite>().spriteName = "btnShield_NORMAL";
-			}
-			else if (m_CurrentActive == "Wand")
-			{
-				oWandBtnAnim.Play("animBtnEquipOUT");
-				oWandEquip.GetComponent<UISprite>().spriteName = "btnShield_NORMAL";
-			}
-			else if (m_CurrentActive == "Princess")
-			{
-				oPrincessBtnAnim.Play("animBtnEquipOUT");
-				oPrincessEquip.GetComponent<UISprite>().spriteName = "btnShield_NORMAL";
-			}
-			Singleton<FabricManager>.Instance.PlaySFX_2D(FabricManagerID.SoundEvent.UI_pmk_cust_sword);
-			m_PlayerMenu.m_MecanimPrincess.SetTarget(-493901475);
-			m_ParseActive = Singleton<EquipmentManager>.Instance.m_Equip_Wand;
-			ActivateEquipNavig(true);
-			if (m_CurrentActive != string.Empty)
-			{
-				DisableActive(true);
-			}
-			m_CurrentActive = "Wand";
-			oAccessoryEquip.isEnabled = true;
-			oWandEquip.isEnabled = false;
-			oWandBtnAnim.Play("animBtnEquipIN");
-			oWandEquip.GetComponent<UISprite>().spriteName = "btnShield_ACTIVE";
-			oPrincessEquip.isEnabled = true;
-			ActivateItem(true);
+			oAccessoryBtnAnim.Play("animBtnEquipOUT");
+			oAccessoryEquip.GetComponent<UISprite>().spriteName = "btnShield_NORMAL";
 		}
+		else if (m_CurrentActive == "Wand")
+		{
+			oWandBtnAnim.Play("animBtnEquipOUT");
+			oWandEquip.GetComponent<UISprite>().spriteName = "btnShield_NORMAL";
+		}
+		else if (m_CurrentActive == "Princess")
+		{
+			oPrincessBtnAnim.Play("animBtnEquipOUT");
+			oPrincessEquip.GetComponent<UISprite>().spriteName = "btnShield_NORMAL";
+		}
+		Singleton<FabricManager>.Instance.PlaySFX_2D(FabricManagerID.SoundEvent.UI_pmk_cust_sword);
+		m_PlayerMenu.m_MecanimPrincess.SetTarget(-493901475);
+		m_ParseActive = Singleton<EquipmentManager>.Instance.m_Equip_Wand;
+		ActivateEquipNavig(true);
+		if (m_CurrentActive != string.Empty)
+		{
+			DisableActive(true);
+		}
+		m_CurrentActive = "Wand";
+		oAccessoryEquip.isEnabled = true;
+		oWandEquip.isEnabled = false;
+		oWandBtnAnim.Play("animBtnEquipIN");
+		oWandEquip.GetComponent<UISprite>().spriteName = "btnShield_ACTIVE";
+		oPrincessEquip.isEnabled = true;
+		ActivateItem(true);
 	}
 
 	private void PurchaseEquipWand()
@@ -432,7 +422,6 @@ public class EquipmentWindow : Window
 
 	public void EquipPrincess()
 	{
-		bool flag = true;
 		if (m_CurrentActive != string.Empty)
 		{
 			if (m_BuyPrice != 0)
@@ -452,41 +441,37 @@ public class EquipmentWindow : Window
 				}
 			}
 			EquipAccept(false);
-			flag = true;
 		}
-		if (flag)
+		if (m_CurrentActive == "Accessory")
 		{
-			if (m_CurrentActive == "Accessory")
-			{
-				oAccessoryBtnAnim.Play("animBtnEquipOUT");
-				oAccessoryEquip.GetComponent<UISprite>().spriteName = "btnShield_NORMAL";
-			}
-			else if (m_CurrentActive == "Wand")
-			{
-				oWandBtnAnim.Play("animBtnEquipOUT");
-				oWandEquip.GetComponent<UISprite>().spriteName = "btnShield_NORMAL";
-			}
-			else if (m_CurrentActive == "Princess")
-			{
-				oPrincessBtnAnim.Play("animBtnEquipOUT");
-				oPrincessEquip.GetComponent<UISprite>().spriteName = "btnShield_NORMAL";
-			}
-			Singleton<FabricManager>.Instance.PlaySFX_2D(FabricManagerID.SoundEvent.pr_pmp_laugh);
-			m_PlayerMenu.m_MecanimPrincess.SetTarget(1863214731);
-			m_ParseActive = Singleton<EquipmentManager>.Instance.m_Equip_Princess;
-			ActivateEquipNavig(true);
-			if (m_CurrentActive != string.Empty)
-			{
-				DisableActive(true);
-			}
-			m_CurrentActive = "Princess";
-			oAccessoryEquip.isEnabled = true;
-			oWandEquip.isEnabled = true;
-			oPrincessEquip.isEnabled = false;
-			oPrincessBtnAnim.Play("animBtnEquipIN");
-			oPrincessEquip.GetComponent<UISprite>().spriteName = "btnShield_ACTIVE";
-			ActivateItem(true);
+			oAccessoryBtnAnim.Play("animBtnEquipOUT");
+			oAccessoryEquip.GetComponent<UISprite>().spriteName = "btnShield_NORMAL";
 		}
+		else if (m_CurrentActive == "Wand")
+		{
+			oWandBtnAnim.Play("animBtnEquipOUT");
+			oWandEquip.GetComponent<UISprite>().spriteName = "btnShield_NORMAL";
+		}
+		else if (m_CurrentActive == "Princess")
+		{
+			oPrincessBtnAnim.Play("animBtnEquipOUT");
+			oPrincessEquip.GetComponent<UISprite>().spriteName = "btnShield_NORMAL";
+		}
+		Singleton<FabricManager>.Instance.PlaySFX_2D(FabricManagerID.SoundEvent.pr_pmp_laugh);
+		m_PlayerMenu.m_MecanimPrincess.SetTarget(1863214731);
+		m_ParseActive = Singleton<EquipmentManager>.Instance.m_Equip_Princess;
+		ActivateEquipNavig(true);
+		if (m_CurrentActive != string.Empty)
+		{
+			DisableActive(true);
+		}
+		m_CurrentActive = "Princess";
+		oAccessoryEquip.isEnabled = true;
+		oWandEquip.isEnabled = true;
+		oPrincessEquip.isEnabled = false;
+		oPrincessBtnAnim.Play("animBtnEquipIN");
+		oPrincessEquip.GetComponent<UISprite>().spriteName = "btnShield_ACTIVE";
+		ActivateItem(true);
 	}
 
 	private void PurchaseEquipPrincess()
@@ -891,16 +876,16 @@ public class EquipmentWindow : Window
 	private void SetStatsModifier()
 	{
 		// This stays -1 for Princess, so no sign is written and no marker shows for outfits.
-		float num = -1f;
-		float num2 = 0f;
-		UILabel uILabel = null;
+		float browsedValue = -1f;
+		float equippedValue = 0f;
+		UILabel signLabel = null;
 		m_StatModif_MP_1.SetActive(false);
 		m_StatModif_MP_2.SetActive(false);
 		m_StatModif_MP_3.SetActive(false);
 		m_StatModif_Cast_1.SetActive(false);
 		m_StatModif_Cast_2.SetActive(false);
 		m_StatModif_Cast_3.SetActive(false);
-		int num3 = 0;
+		int indexGap = 0;
 		switch (m_CurrentActive)
 		{
 		case "Wand":
@@ -908,68 +893,68 @@ public class EquipmentWindow : Window
 			// example, equipped wand 1 and browsing 3 gives 2, so the second MP marker shows. A
 			// distance of 0 shares marker 1, but it is hidden again below because the two values
 			// are equal.
-			num3 = Mathf.Abs(m_ParseActive - Singleton<EquipmentManager>.Instance.m_Equip_Wand);
+			indexGap = Mathf.Abs(m_ParseActive - Singleton<EquipmentManager>.Instance.m_Equip_Wand);
 			break;
 		case "Accessory":
-			num3 = Mathf.Abs(m_ParseActive - Singleton<EquipmentManager>.Instance.m_Equip_Accessory);
+			indexGap = Mathf.Abs(m_ParseActive - Singleton<EquipmentManager>.Instance.m_Equip_Accessory);
 			break;
 		}
 		switch (m_CurrentActive)
 		{
 		case "Wand":
-			switch (num3)
+			switch (indexGap)
 			{
 			case 0:
 			case 1:
 				m_StatModif_MP_1.SetActive(true);
-				uILabel = m_LabelStat_MP_1;
+				signLabel = m_LabelStat_MP_1;
 				break;
 			case 2:
 				m_StatModif_MP_2.SetActive(true);
-				uILabel = m_LabelStat_MP_2;
+				signLabel = m_LabelStat_MP_2;
 				break;
 			case 3:
 				m_StatModif_MP_3.SetActive(true);
-				uILabel = m_LabelStat_MP_3;
+				signLabel = m_LabelStat_MP_3;
 				break;
 			}
-			num2 = Singleton<EquipmentManager>.Instance.mValueWand[Singleton<EquipmentManager>.Instance.m_Equip_Wand];
-			num = Singleton<EquipmentManager>.Instance.mValueWand[m_ParseActive];
+			equippedValue = Singleton<EquipmentManager>.Instance.mValueWand[Singleton<EquipmentManager>.Instance.m_Equip_Wand];
+			browsedValue = Singleton<EquipmentManager>.Instance.mValueWand[m_ParseActive];
 			break;
 		case "Accessory":
-			switch (num3)
+			switch (indexGap)
 			{
 			case 0:
 			case 1:
 				m_StatModif_Cast_1.SetActive(true);
-				uILabel = m_LabelStat_Cast_1;
+				signLabel = m_LabelStat_Cast_1;
 				break;
 			case 2:
 				m_StatModif_Cast_2.SetActive(true);
-				uILabel = m_LabelStat_Cast_2;
+				signLabel = m_LabelStat_Cast_2;
 				break;
 			case 3:
 				m_StatModif_Cast_3.SetActive(true);
-				uILabel = m_LabelStat_Cast_3;
+				signLabel = m_LabelStat_Cast_3;
 				break;
 			}
-			num2 = Singleton<EquipmentManager>.Instance.mValueAccessory[Singleton<EquipmentManager>.Instance.m_Equip_Accessory];
-			num = Singleton<EquipmentManager>.Instance.mValueAccessory[m_ParseActive];
+			equippedValue = Singleton<EquipmentManager>.Instance.mValueAccessory[Singleton<EquipmentManager>.Instance.m_Equip_Accessory];
+			browsedValue = Singleton<EquipmentManager>.Instance.mValueAccessory[m_ParseActive];
 			break;
 		}
-		if (num != -1f)
+		if (browsedValue != -1f)
 		{
-			string text = "+";
+			string sign = "+";
 			// The sign compares stat values, not indexes: "-" when the browsed item's value is
 			// lower than the equipped one's.
-			if (num < num2)
+			if (browsedValue < equippedValue)
 			{
-				text = "-";
+				sign = "-";
 			}
-			uILabel.text = text;
+			signLabel.text = sign;
 		}
 		// Equal values hide every marker, even when the indexes differ.
-		if (num == num2)
+		if (browsedValue == equippedValue)
 		{
 			m_StatModif_MP_1.SetActive(false);
 			m_StatModif_MP_2.SetActive(false);
