@@ -93,8 +93,8 @@ public class EnemyController : MovingObject
     {
         // AttackPlayer fires at 0.6 of the same target that ChargeSword plays, so the strike lands
         // mid-swing. HurtAnim sends the enemy back to Attack.
-        oMecanimEnemy.AddEvent(1130333774, 0.6f, 0, AttackPlayer);
-        oMecanimEnemy.AddEvent(1321267574, 0.6f, 0, HurtAnim);
+        oMecanimEnemy.AddEvent((int)chaTroll_Controller.Base_Layer.Attack, 0.6f, 0, AttackPlayer);
+        oMecanimEnemy.AddEvent((int)chaTroll_Controller.Base_Layer.Hurt, 0.6f, 0, HurtAnim);
     }
 
     void InitStateMachine() {
@@ -133,7 +133,7 @@ public class EnemyController : MovingObject
 
                 m_SM.SetState((int)States.Freeroam);
                 bIsActive = false;
-                oMecanimEnemy.SetTarget(1432961145);
+                oMecanimEnemy.SetTarget((int)chaTroll_Controller.Base_Layer.Idle);
                 StopRunWalk();
             }
         }
@@ -179,14 +179,14 @@ public class EnemyController : MovingObject
         // when the stun ends.
         if (mStun <= 0)
         {
-            oMecanimEnemy.SetTarget(-827840423);
+            oMecanimEnemy.SetTarget((int)chaTroll_Controller.Base_Layer.Run);
         }
     }
     //ChargeSword
     void StateChargeSword_Enter() {
         mAttackTime = 0;
 
-        oMecanimEnemy.SetTarget(1130333774);
+        oMecanimEnemy.SetTarget((int)chaTroll_Controller.Base_Layer.Attack);
     }
 
     void ChangeDirection() {
@@ -211,12 +211,12 @@ public class EnemyController : MovingObject
             // Integer division gives 2, 3 or 4 seconds before the next wander.
             mTimeWaitToDo = Random.Range(20, 50) / 10;
 
-            oMecanimEnemy.SetTarget(81563449);
+            oMecanimEnemy.SetTarget((int)chaTroll_Controller.Base_Layer.Walk);
         }
         if (bIsMoving) {
             if (!UpdateMovement(true)) {
                 bIsMoving = false;
-                oMecanimEnemy.SetTarget(1432961145);
+                oMecanimEnemy.SetTarget((int)chaTroll_Controller.Base_Layer.Idle);
             }
         }
         // mRangeCheck counts frames, so detection runs about every 10 frames, not every frame.
@@ -303,7 +303,7 @@ public class EnemyController : MovingObject
                   {
                       // Player out of reach: release the spotted count before roaming.
                       GameplayManager.Instance.SpottedByEnemies--;
-                      oMecanimEnemy.SetTarget(1432961145);
+                      oMecanimEnemy.SetTarget((int)chaTroll_Controller.Base_Layer.Idle);
                       m_SM.SetState((int)States.Freeroam);
                   }
                   else
@@ -316,7 +316,7 @@ public class EnemyController : MovingObject
               {
                   // Player dead: release the spotted count before roaming.
                   GameplayManager.Instance.SpottedByEnemies--;
-                  oMecanimEnemy.SetTarget(1432961145);
+                  oMecanimEnemy.SetTarget((int)chaTroll_Controller.Base_Layer.Idle);
                   m_SM.SetState((int)States.Freeroam);
               }
           }
@@ -327,7 +327,7 @@ public class EnemyController : MovingObject
 		    mStun -= Time.deltaTime;
 		    if( mStun <= 0)
 		    {
-			    oMecanimEnemy.SetTarget(-827840423);
+			    oMecanimEnemy.SetTarget((int)chaTroll_Controller.Base_Layer.Run);
 			    oEmiter.enableEmission = false;
 		    }
 	    }
@@ -349,7 +349,7 @@ public class EnemyController : MovingObject
             CurrentSpeed = 0;
             if (m_SM.CurrentState == (int)States.Freeroam)
             {
-                oMecanimEnemy.SetTarget(1432961145);
+                oMecanimEnemy.SetTarget((int)chaTroll_Controller.Base_Layer.Idle);
             }
 	    }
     }
@@ -374,7 +374,7 @@ public class EnemyController : MovingObject
             l_Potion.transform.localPosition = l_OriginPos;
 
         }
-        oMecanimEnemy.SetTarget(-1546996312);
+        oMecanimEnemy.SetTarget((int)chaTroll_Controller.Base_Layer.Death);
         // Releases the count added when this enemy spotted the player, if it still holds it.
         if (m_SM.CurrentState == (int)States.Attack || m_SM.CurrentState == (int)States.ChargeSword) {
             GameplayManager.Instance.SpottedByEnemies--;

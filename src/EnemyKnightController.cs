@@ -222,8 +222,8 @@ public class EnemyKnightController : MovingObject
         // A random start for the frame counter staggers range checks between knights.
         mRangeCheck = Random.Range(0, mRangeCheckTODO);
 
-        oRiderAnim.SetTarget(518456557);
-        oHorseAnim.SetTarget(-409901381);
+        oRiderAnim.SetTarget((int)chaKnight_Controller.Base_Layer.movement);
+        oHorseAnim.SetTarget((int)chaHorse_Controller.Base_Layer.Movement);
 
         FreeroamRandomSound();
     }
@@ -249,11 +249,11 @@ public class EnemyKnightController : MovingObject
         mTimeWait = mTimeWaitToDo;
         mRangeCheck = Random.Range(0, mRangeCheckTODO);
 
-        oHorseAnim.SetTarget(-409901381);
+        oHorseAnim.SetTarget((int)chaHorse_Controller.Base_Layer.Movement);
         // Skipped while hurt or stunned so the reaction animation is not overridden. The stun
         // branch of StateAttack_Update sets the rider animation when the stun ends.
         if (mHurt <= 0 && mStun <= 0) {
-            oRiderAnim.SetTarget( 518456557);
+            oRiderAnim.SetTarget((int)chaKnight_Controller.Base_Layer.movement);
         }
         oRiderAnim.m_Anim.speed = 1;
     }
@@ -261,8 +261,8 @@ public class EnemyKnightController : MovingObject
     void StateChargeSword_Enter() {
         mAttackTime = 0;
 
-        oHorseAnim.SetTarget(1432961145);
-        oRiderAnim.SetTarget(-542260894);
+        oHorseAnim.SetTarget((int)chaHorse_Controller.Base_Layer.Idle);
+        oRiderAnim.SetTarget((int)chaKnight_Controller.Base_Layer.Joust_IN01);
         // Fits the aim animation into the aiming window: the defaults give 2 / (3.0 - 0.2) ≈ 0.71.
         // mCharge_DeadTimeZone must stay below m_AttackTimeToDo, or this divides by zero or turns
         // negative.
@@ -288,8 +288,8 @@ public class EnemyKnightController : MovingObject
 
         // Resets the speed that was stretched for the aim animation.
         oRiderAnim.m_Anim.speed = 1;
-        oHorseAnim.SetTarget( -409901381);
-        oRiderAnim.SetTarget( -318493414);
+        oHorseAnim.SetTarget((int)chaHorse_Controller.Base_Layer.Movement);
+        oRiderAnim.SetTarget((int)chaKnight_Controller.Base_Layer.Joust_Loop);
         m_JoustingTrail.Play("fxJoustingTrailIN");
     }
     //Bash
@@ -307,7 +307,7 @@ public class EnemyKnightController : MovingObject
         if (!StartMoveTo(mTargetPosition)) {
             ChangeDirection();
         } else {
-            oHorseAnim.SetTarget(  -409901381);
+            oHorseAnim.SetTarget((int)chaHorse_Controller.Base_Layer.Movement);
         }
     }
 
@@ -387,7 +387,7 @@ public class EnemyKnightController : MovingObject
 		    mStun -= Time.deltaTime;
 		    if( mStun <= 0)
 		    {
-			    oRiderAnim.SetTarget(1432961145);
+			    oRiderAnim.SetTarget((int)chaKnight_Controller.Base_Layer.Idle);
 			    oEmiter.enableEmission = false;
 		    }
 	    }
@@ -433,7 +433,7 @@ public class EnemyKnightController : MovingObject
                 mStun = mStunToDo;
                 m_SM.SetState( ( int )States.Attack );
                 oEmiter.enableEmission = true;
-                oRiderAnim.SetTarget( 1321267574);
+                oRiderAnim.SetTarget((int)chaKnight_Controller.Base_Layer.Hurt);
 			}else if (collision.gameObject.layer == LayerMask.NameToLayer("Interactive")) {
                 InteractiveObject l_InteractiveObj = collision.gameObject.GetComponent<InteractiveObject>();
                 // Breakables are smashed and the charge carries on; any other interactive stuns
@@ -451,7 +451,7 @@ public class EnemyKnightController : MovingObject
                     mStun = mStunToDo;
                     m_SM.SetState((int)States.Attack);
                     oEmiter.enableEmission = true;
-                    oRiderAnim.SetTarget(1321267574);
+                    oRiderAnim.SetTarget((int)chaKnight_Controller.Base_Layer.Hurt);
                 }
 			}else if( collision.gameObject.layer == LayerMask.NameToLayer("Player") ) {
 				PlayerController l_PlayerController = collision.gameObject.GetComponent< PlayerController >();
@@ -483,7 +483,7 @@ public class EnemyKnightController : MovingObject
         LevelBuilder.Instance.KillEnemy( this );
         oRiderAnim.m_Anim.SetFloat("knightHurtDir",0);
         oRiderAnim.m_Anim.SetBool( "isDead", true);
-		oRiderAnim.SetTarget(  -1546996312 );
+		oRiderAnim.SetTarget((int)chaKnight_Controller.Base_Layer.Death);
         m_SM.SetState( ( int )States.Death );
     }
     #endregion

@@ -132,8 +132,8 @@ public class Knight : MonoBehaviour {
             mAttackJamSafetyTimer = 0;
 			// The hit callback (0.4) and end callback (1) are registered on the same state id that
 			// SetTarget selects below.
-			m_Mecanim.AddEvent(1130333774, 0.4f, 0, Attack, true);
-			m_Mecanim.AddEvent(1130333774, 1f, 0, AttackEnd, true);
+			m_Mecanim.AddEvent((int)chaKnight_Controller.Base_Layer.Attack, 0.4f, 0, Attack, true);
+			m_Mecanim.AddEvent((int)chaKnight_Controller.Base_Layer.Attack, 1f, 0, AttackEnd, true);
 			
 			Vector3 aDirVector = i_GameObj.transform.position - m_Horse._transform.position;
 			// The horse turns only when the target is behind it. The right dot product then gives
@@ -143,7 +143,7 @@ public class Knight : MonoBehaviour {
 				m_Horse._transform.LookAt(i_GameObj.transform.position);
 			float aLeftRight = Vector3.Dot(aDirVector.normalized, m_Horse._transform.right);
 			
-			m_Mecanim.SetTarget(1130333774);
+			m_Mecanim.SetTarget((int)chaKnight_Controller.Base_Layer.Attack);
 			m_Mecanim.m_Anim.SetFloat("knightAttackDir", aLeftRight);
 			// Animator runs at double speed for the swing; AttackEnd restores 1.
 			m_Mecanim.m_Anim.speed = 2.0f;
@@ -197,7 +197,7 @@ public class Knight : MonoBehaviour {
 			if (aEnemy.m_HP > 0) {
 				aStopAttacking = false;
 				m_Mecanim.m_Anim.speed = 1.0f;
-				m_Mecanim.SetTarget(1432961145);
+				m_Mecanim.SetTarget((int)chaKnight_Controller.Base_Layer.Idle);
 				Invoke("ReAttack", 0.05f);
 			}
 		}
@@ -205,7 +205,7 @@ public class Knight : MonoBehaviour {
 		if (aStopAttacking) {
 			m_CurrenEnemyAttack = null;
 			m_Mecanim.m_Anim.speed = 1.0f;
-			m_Mecanim.SetTarget(1432961145);
+			m_Mecanim.SetTarget((int)chaKnight_Controller.Base_Layer.Idle);
 			
 			m_Horse.m_FloorInteract.SetActive(false);
 		}
@@ -235,7 +235,7 @@ public class Knight : MonoBehaviour {
 	public bool IsBlocking() {
 		// Blocking means the current state is the one set for the holding horse state.
 		int aCurState = m_Mecanim.GetCurrentState();
-		return aCurState == -1082437560;
+		return aCurState == (int)chaKnight_Controller.Base_Layer.Block_Loop;
 	}
 	
 	public void HurtStart(float i_Side) {
@@ -243,10 +243,10 @@ public class Knight : MonoBehaviour {
         if (!m_IsAttacking)
         {
             Singleton<FabricManager>.Instance.PlaySFX_3D(FabricManagerID.SoundEvent.pl_pmk_hurt, gameObject);
-            m_Mecanim.AddEvent(1321267574, 0.8f, 0, HurtEnd, true);
+            m_Mecanim.AddEvent((int)chaKnight_Controller.Base_Layer.Hurt, 0.8f, 0, HurtEnd, true);
             m_IsHurt = true;
             m_Mecanim.m_Anim.SetFloat("knightHurtDir", i_Side);
-            m_Mecanim.SetTarget(1321267574);
+            m_Mecanim.SetTarget((int)chaKnight_Controller.Base_Layer.Hurt);
         }
 	}
 	
@@ -257,7 +257,7 @@ public class Knight : MonoBehaviour {
             Singleton<FabricManager>.Instance.PlaySFX_3D(FabricManagerID.SoundEvent.pl_pmk_hurt, gameObject);
 			m_Mecanim.m_Anim.SetFloat("knightHurtDir", i_Side);
 			m_Mecanim.m_Anim.SetBool("isDead", true);
-			m_Mecanim.SetTarget(-1546996312);
+			m_Mecanim.SetTarget((int)chaKnight_Controller.Base_Layer.Death);
 		}
 		m_IsDead = true;
 	}
@@ -266,7 +266,7 @@ public class Knight : MonoBehaviour {
 		m_IsHurt = false;
 		// Returns to the idle target, unless death happened during the hurt.
 		if (!m_IsDead)
-			m_Mecanim.SetTarget(1432961145);
+			m_Mecanim.SetTarget((int)chaKnight_Controller.Base_Layer.Idle);
 	}
 	
 	public void Interact(InteractiveObject i_InteractWith) {
@@ -308,7 +308,7 @@ public class Knight : MonoBehaviour {
 
 	public void Celebration()
 	{
-		m_Mecanim.SetTarget(1332463018);
+		m_Mecanim.SetTarget((int)chaKnight_Controller.Base_Layer.Success);
 	}
 	
 	private void UpdateMecanim() {
@@ -320,29 +320,29 @@ public class Knight : MonoBehaviour {
 		case PlayerController.States.idle: 
 			// The target is set only when the state differs, so it is not issued again every
 			// frame.
-			if (m_Mecanim.GetCurrentState() != 1432961145) {
-				m_Mecanim.SetTarget(1432961145);
+			if (m_Mecanim.GetCurrentState() != (int)chaKnight_Controller.Base_Layer.Idle) {
+				m_Mecanim.SetTarget((int)chaKnight_Controller.Base_Layer.Idle);
 			} break;
 		case PlayerController.States.moving: 
-			if (m_Mecanim.GetCurrentState() != 518456557) {
-				m_Mecanim.SetTarget(518456557);
+			if (m_Mecanim.GetCurrentState() != (int)chaKnight_Controller.Base_Layer.movement) {
+				m_Mecanim.SetTarget((int)chaKnight_Controller.Base_Layer.movement);
 			} break;
 		case PlayerController.States.charge: 
-			if (m_Mecanim.GetCurrentState() != -318493414) {
-				m_Mecanim.SetTarget(-318493414);
+			if (m_Mecanim.GetCurrentState() != (int)chaKnight_Controller.Base_Layer.Joust_Loop) {
+				m_Mecanim.SetTarget((int)chaKnight_Controller.Base_Layer.Joust_Loop);
 			} break;
 		case PlayerController.States.holding: 
-			if (m_Mecanim.GetCurrentState() != -1082437560) {
-				m_Mecanim.SetTarget(-1082437560);
+			if (m_Mecanim.GetCurrentState() != (int)chaKnight_Controller.Base_Layer.Block_Loop) {
+				m_Mecanim.SetTarget((int)chaKnight_Controller.Base_Layer.Block_Loop);
 				m_Mecanim.m_Anim.SetFloat("knightBlockDir", 1);
 			} break;
 		case PlayerController.States.success: 
-			if (m_Mecanim.GetCurrentState() != 1332463018) {
-				m_Mecanim.SetTarget(1332463018);
+			if (m_Mecanim.GetCurrentState() != (int)chaKnight_Controller.Base_Layer.Success) {
+				m_Mecanim.SetTarget((int)chaKnight_Controller.Base_Layer.Success);
 			} break;
 		case PlayerController.States.fail: 
-			if (m_Mecanim.GetCurrentState() != 258661925) {
-				m_Mecanim.SetTarget(258661925);
+			if (m_Mecanim.GetCurrentState() != (int)chaKnight_Controller.Base_Layer.Fail) {
+				m_Mecanim.SetTarget((int)chaKnight_Controller.Base_Layer.Fail);
 			} break;
 		}
 	}
