@@ -16,7 +16,7 @@ public class Coin : AbstractCollectable
         if (!bCollect)
         {
             // The cast truncates: 7 with multiplier 1.5 gives 10.
-            int mAbsoluteAmount = (int)(_value * mMultiplier); ;
+            int mAbsoluteAmount = (int)(_value * mMultiplier);
 
             // The level tally and total gold are both updated before the HUD refresh.
             Singleton<LevelBuilder>.Instance.mCoinThisLevel += mAbsoluteAmount;

@@ -358,7 +358,7 @@ public class EnemyController : MovingObject
         // Any hit kills: damage and origin are not used.
         bIsDead = true;
 		// Int Range excludes the maximum, so the value is 1, 2 or 3.
-		oMecanimEnemy.m_Anim.SetFloat("DeathRandom", (float)Random.Range( 1,4 ));
+		oMecanimEnemy.m_Anim.SetFloat("DeathRandom", Random.Range( 1,4 ));
         GameObject l_Potion = null;
         Vector3 l_OriginPos = _transform.localPosition;
         l_OriginPos.y += 0.25f;

@@ -195,7 +195,7 @@ public class InputManager : Singleton<InputManager>
 
         RaycastHit hit;
         // Only the nearest collider in the mask within 50 units is hit.
-        bool i_Touched = Physics.Raycast (ray3D, out hit, (float)s_RaycastLenght, i_Mask);
+        bool i_Touched = Physics.Raycast (ray3D, out hit, s_RaycastLenght, i_Mask);
         if(i_Touched)
         {
             Collider collider = hit.collider;

@@ -162,7 +162,6 @@ public class Knight : MonoBehaviour {
 	}
 	
 	private void Attack(int i_Type) {
-		bool aAttackSuccessful = false;
 		m_Horse.m_SlashFx.Play();
 		m_Horse.m_SlashScript.LookAtCamera();
 		// Range and HP are checked again at the hit moment, so an enemy that moved away or already
@@ -170,7 +169,6 @@ public class Knight : MonoBehaviour {
 		if (m_CurrenEnemyAttack != null && IsInEnemyRange(m_CurrenEnemyAttack)) {
 			MovingObject aEnemy = m_CurrenEnemyAttack.GetComponent<MovingObject>();
 			if (aEnemy != null && aEnemy.m_HP > 0) {
-                aAttackSuccessful = true;
 				m_Horse.SetDamageBarEnemy(aEnemy);
 				aEnemy.Hurt(m_Horse.m_AttackPower, m_Transform.position);
                 
@@ -180,7 +178,6 @@ public class Knight : MonoBehaviour {
 		
 		// The interaction fires at the hit moment and is cleared so it runs once.
 		if (m_CurrentInteractWith != null) {
-            aAttackSuccessful = true;
 			m_CurrentInteractWith.DoInteraction();
 			m_CurrentInteractWith = null;
 		}
@@ -272,7 +269,6 @@ public class Knight : MonoBehaviour {
 	public void Interact(InteractiveObject i_InteractWith) {
 		// Interactions reuse the attack flow, so nothing happens while a swing runs.
 		if (CanAttack()) {
-			bool aInRange = i_InteractWith.IsInRange(m_Horse._transform.position);
 			if (i_InteractWith.IsInRange(m_Horse._transform.position)) {
 				m_CurrentInteractWith = i_InteractWith;
                 AttackStart(i_InteractWith.gameObject);

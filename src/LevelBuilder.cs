@@ -264,7 +264,7 @@ public class LevelBuilder : Singleton<LevelBuilder> {
 		m_DoorRef = new List<Door>();
 		m_Enchantable = new List<Enchantable> ();
 
-		Room mRoomDoor, mRoomTemp, mRoomKey, mEnemyRoom;
+		Room mRoomDoor, mRoomTemp, mEnemyRoom;
 		Door mDoor;
 		bool bDoorLeft = false;
 		bool bDoorRight = false;
@@ -365,9 +365,6 @@ public class LevelBuilder : Singleton<LevelBuilder> {
 			}
 		
 			//List Room
-			float mMaxIndex = 0;
-			float mMinIndex = 0;
-
 			foreach (Room mRoom in m_RoomList) {
 				// A segment covers indices from its first door room up to, but not including, its
 				// closing door room, side rooms included. The final room belongs to no segment.

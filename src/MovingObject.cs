@@ -125,8 +125,6 @@ public class MovingObject : AbstractObject {
 	}
 	
 	protected void ChangeMoveTo(Vector3 i_MoveTo) {
-		Vector3 aDir = m_MoveData.m_Dir;
-		
 		m_MoveData.Setup(_transform.position, i_MoveTo);
 	}
 	

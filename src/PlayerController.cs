@@ -954,8 +954,6 @@ public class PlayerController : MovingObject
     {
         if (CanAttack())
         {
-            bool inRange = i_InteractWith.IsInRange(_transform.position);            
-
             if (i_InteractWith.IsInRange(_transform.position))
             {
                 if (i_InteractWith.CanInteract())
@@ -1024,7 +1022,7 @@ public class PlayerController : MovingObject
             Vector3 _Dir = i_GameObj.transform.position - _transform.position;
             
             //ForWard
-            bool ForwardDir = (Vector3.Dot(_Dir.normalized, _transform.forward) > 0.0f) ? true : false;
+            bool ForwardDir = Vector3.Dot(_Dir.normalized, _transform.forward) > 0.0f;
             if (ForwardDir == false)
             {
                 _transform.LookAt(i_GameObj.transform.position);
@@ -1036,7 +1034,7 @@ public class PlayerController : MovingObject
             m_FloorInteract.transform.position = new Vector3(i_GameObj.transform.position.x, i_GameObj.transform.position.y + 0.1f, i_GameObj.transform.position.z);
             m_FloorMarker.SetActive(false);
 			// Unity's bool conversion checks that the component exists.
-			if((bool)i_GameObj.GetComponent<MovingObject>())
+			if(i_GameObj.GetComponent<MovingObject>())
 			{
                 m_FloorInteract.animation.Play("fxInteractiveMarkerAttack");
 			}

@@ -58,10 +58,6 @@ public class ResultPopup : Window
 
         if (Singleton<GameplayManager>.Instance.m_win == true)
         {
-            bool _bAlreadyDrops = true;
-
-            int _AccessoryUnlockedIndex = 0;
-
             // An item is unlocked only if it is still locked. A wand reward is checked after the
             // accessory.
             if (Singleton<LevelBuilder>.Instance.Info.m_Reward.m_Accessory != ProgressionManager.ProgressionSaveInfo.Accessory.None)
@@ -69,8 +65,6 @@ public class ResultPopup : Window
                 int _OrbIndex = (int)(Singleton<LevelBuilder>.Instance.Info.m_Reward.m_Accessory);
                 if (Singleton<ProgressionManager>.Instance.SaveGameInfo.m_Accessory[_OrbIndex].m_Unlock == false)
                 {
-                    _AccessoryUnlockedIndex = _OrbIndex;
-                    _bAlreadyDrops = false;
                     Singleton<ProgressionManager>.Instance.SaveGameInfo.m_Accessory[_OrbIndex].m_Unlock = true;
                 }
             }
@@ -80,8 +74,6 @@ public class ResultPopup : Window
                 int _OrbIndex = (int)(Singleton<LevelBuilder>.Instance.Info.m_Reward.m_Wand);
                 if (Singleton<ProgressionManager>.Instance.SaveGameInfo.m_Wand[_OrbIndex].m_Unlock == false)
                 {
-                    _AccessoryUnlockedIndex = _OrbIndex;
-                    _bAlreadyDrops = false;
                     Singleton<ProgressionManager>.Instance.SaveGameInfo.m_Wand[_OrbIndex].m_Unlock = true;
                 }
             }

@@ -108,7 +108,7 @@ public class Room
                     {
                         minY = 180;
                         maxY = 270;
-                        oTreeParsing = Singleton<LevelBuilder>.Instance.doInstanciate("Interactive/Breakable/objChest".ToString());
+                        oTreeParsing = Singleton<LevelBuilder>.Instance.doInstanciate("Interactive/Breakable/objChest");
                     }
                     else
                     {
