@@ -360,9 +360,9 @@ public class Enchantable : InteractiveObject
 
         if (m_Princess_1_GameObj.Length > 0)
         {
-            foreach (GameObject oTest in m_Princess_1_GameObj)
+            foreach (GameObject oPrincess in m_Princess_1_GameObj)
             {
-                oTest.SetActive(false);
+                oPrincess.SetActive(false);
             }
 
             m_Princess_1_GameObj[m_PrincessList[0]].SetActive(true);
@@ -370,9 +370,9 @@ public class Enchantable : InteractiveObject
 
         if (m_Princess_2_GameObj.Length > 0)
         {
-            foreach (GameObject oTest in m_Princess_2_GameObj)
+            foreach (GameObject oPrincess in m_Princess_2_GameObj)
             {
-                oTest.SetActive(false);
+                oPrincess.SetActive(false);
             }
 
             m_Princess_2_GameObj[m_PrincessList[1]].SetActive(true);
@@ -380,9 +380,9 @@ public class Enchantable : InteractiveObject
 
         if (m_Princess_3_GameObj.Length > 0)
         {
-            foreach (GameObject oTest in m_Princess_3_GameObj)
+            foreach (GameObject oPrincess in m_Princess_3_GameObj)
             {
-                oTest.SetActive(false);
+                oPrincess.SetActive(false);
             }
 
             m_Princess_3_GameObj[m_PrincessList[2]].SetActive(true);

@@ -682,7 +682,7 @@ public class LevelBuilder : Singleton<LevelBuilder> {
 	{
 		int i = 0;
 		int mSuccessCount = 0;
-		float mFullRoom = 0;
+		float mRoomIndex = 0;
 		int mPosX = 0;
 		int mPosY = 0;
 		
@@ -710,11 +710,11 @@ public class LevelBuilder : Singleton<LevelBuilder> {
 			
 			while(!bRoomFind){
 				mRoomRandomIndex = UnityEngine.Random.Range(0,m_RoomList.Count);
-				mFullRoom = m_RoomList [mRoomRandomIndex].m_Index;
+				mRoomIndex = m_RoomList [mRoomRandomIndex].m_Index;
 
 				// Rooms 1 and m_Room, the final room, and rooms already tried or branched from are
 				// excluded. Side rooms can be picked too, which gives chains such as 5.1 then 5.2.
-				if(mFullRoom != 1 && mFullRoom != Info.m_Room && !m_RoomList [mRoomRandomIndex].m_IsAnnex && !m_RoomList [mRoomRandomIndex].bFinalRoom){
+				if(mRoomIndex != 1 && mRoomIndex != Info.m_Room && !m_RoomList [mRoomRandomIndex].m_IsAnnex && !m_RoomList [mRoomRandomIndex].bFinalRoom){
 					// This mark keeps a room from being picked twice. It is cleared again below if
 					// the room has no free side.
 					m_RoomList [mRoomRandomIndex].m_IsAnnex = true;
@@ -785,11 +785,11 @@ public class LevelBuilder : Singleton<LevelBuilder> {
 				}
 				// A side room takes its parent's index plus 0.1, so its integer part ties it to
 				// the parent in CreateRoom.
-				mFullRoom += 0.1f; 
-				mLevelMap[mPosX][mPosY] = mFullRoom;
+				mRoomIndex += 0.1f; 
+				mLevelMap[mPosX][mPosY] = mRoomIndex;
 				
 				Room _room = new Room();
-				_room.registerInfo(mFullRoom,mPosX,mPosY);
+				_room.registerInfo(mRoomIndex,mPosX,mPosY);
 				m_RoomList.Add(_room);
 				m_RoomRef[mPosX][mPosY] = _room;
 				mSuccessCount++;

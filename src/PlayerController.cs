@@ -604,14 +604,14 @@ public class PlayerController : MovingObject
 			_transform.LookAt( wantedDir , Vector3.up );
 		}
 
-		float sqrdist = Vector3.Distance( m_HoldingStartPos, m_HoldingCurrentPos );
+		float dragDist = Vector3.Distance( m_HoldingStartPos, m_HoldingCurrentPos );
 
-		if ( sqrdist >= 2.0f )
+		if ( dragDist >= 2.0f )
 		{
 			m_Timer -= Time.deltaTime;
 		}
 
-		if ( m_Timer <= 0 && sqrdist >= 2.0f )
+		if ( m_Timer <= 0 && dragDist >= 2.0f )
 		{
             if (!bActiveTexture)
             {
@@ -642,7 +642,7 @@ public class PlayerController : MovingObject
 		// The first frame the drag reaches 2 units resets the timer to m_MinTimeToCharge,
 		// overriding the decrement above. A charge therefore arms only after 1.25 s of drag held
 		// at 2 units or more without a break.
-		if ( sqrdist >= 2.0f )
+		if ( dragDist >= 2.0f )
 		{
             if (!bChargeAnimPlaying)
             {
@@ -969,12 +969,12 @@ public class PlayerController : MovingObject
             }
             else
             {
-                Vector3 i_MoveTo = i_InteractWith._transform.position - _transform.position;
-                i_MoveTo.y = 0;
+                Vector3 _Dir = i_InteractWith._transform.position - _transform.position;
+                _Dir.y = 0;
                 // Stop short at 0.75 of the interact range, measured on the flat line to the
                 // object. With range 4, the target point is 3 units before the object's centre, so
                 // Update's range check triggers the interaction on arrival.
-                Vector3 wantedPos = i_InteractWith._transform.position - (i_MoveTo.normalized * i_InteractWith.m_InteractRange * 0.75f);
+                Vector3 wantedPos = i_InteractWith._transform.position - (_Dir.normalized * i_InteractWith.m_InteractRange * 0.75f);
                 // MoveTo clears m_AutoInteractWith, so StartAutoInteract must come after it.
                 // StartAutoInteract then hides the floor marker that entering the moving state may
                 // have shown.

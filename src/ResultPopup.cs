@@ -119,10 +119,10 @@ public class ResultPopup : Window
 
 
             // The title key uses the enum member's name, not its number.
-            string _SpriteName = Singleton<LocalizationManager>.Instance.GetString("result_popup_title_" + Singleton<LevelBuilder>.Instance.Info.m_Reward.m_Title.ToString());
-            m_TitleLabelA.text = _SpriteName;
-            m_TitleLabelB.text = _SpriteName;
-            m_TitleLabelC.text = _SpriteName;
+            string _Title = Singleton<LocalizationManager>.Instance.GetString("result_popup_title_" + Singleton<LevelBuilder>.Instance.Info.m_Reward.m_Title.ToString());
+            m_TitleLabelA.text = _Title;
+            m_TitleLabelB.text = _Title;
+            m_TitleLabelC.text = _Title;
             
             // Saving comes after all unlocks and gold changes so they persist together.
             Singleton<SaveGameManager>.Instance.SaveAllSaveGame();

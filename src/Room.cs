@@ -99,7 +99,7 @@ public class Room
 
                     //don't force attack up
 
-                    GameObject oTreeParsing;
+                    GameObject oBreakableObj;
                     float minY = 0;
                     float maxY = 360;
                     // Keys and 31 of 100 coin rolls go into chests, which face 180 to 270 degrees.
@@ -108,37 +108,37 @@ public class Room
                     {
                         minY = 180;
                         maxY = 270;
-                        oTreeParsing = Singleton<LevelBuilder>.Instance.doInstanciate("Interactive/Breakable/objChest");
+                        oBreakableObj = Singleton<LevelBuilder>.Instance.doInstanciate("Interactive/Breakable/objChest");
                     }
                     else
                     {
-                        oTreeParsing = Singleton<LevelBuilder>.Instance.doInstanciate("Interactive/Breakable/objFern" + Random.Range(1, 7).ToString());
+                        oBreakableObj = Singleton<LevelBuilder>.Instance.doInstanciate("Interactive/Breakable/objFern" + Random.Range(1, 7).ToString());
                     }
 
-                    Breakable oTree = oTreeParsing.GetComponent<Breakable>();
+                    Breakable oBreakable = oBreakableObj.GetComponent<Breakable>();
 
-                    oTreeParsing.transform.parent = _transform;
-                    oTreeParsing.transform.localEulerAngles = new Vector3(0.0f, Random.Range(minY, maxY), 0.0f);
+                    oBreakableObj.transform.parent = _transform;
+                    oBreakableObj.transform.localEulerAngles = new Vector3(0.0f, Random.Range(minY, maxY), 0.0f);
 
                     // A used point is removed, so no two breakables share one. At least one point
                     // must remain.
                     int mRandom = Random.Range(0, _roomInfo.oRandomPosList.Count);
-                    oTreeParsing.transform.localPosition = _roomInfo.oRandomPosList[mRandom].localPosition;
+                    oBreakableObj.transform.localPosition = _roomInfo.oRandomPosList[mRandom].localPosition;
                     _roomInfo.oRandomPosList.RemoveRange(mRandom, 1);
 
-                    oTree._transform = oTreeParsing.transform;
+                    oBreakable._transform = oBreakableObj.transform;
 
                     if (mType == "Key")
                     {
-                        oTree.oContain = Breakable.Contain.key;
+                        oBreakable.oContain = Breakable.Contain.key;
                     }
                     if (mType == "Coin")
                     {
-                        oTree.oContain = Breakable.Contain.coin;
+                        oBreakable.oContain = Breakable.Contain.coin;
                     }
                     if (mType == "Potion")
                     {
-                        oTree.oContain = Breakable.Contain.potion;
+                        oBreakable.oContain = Breakable.Contain.potion;
                     }
 
                     // Stops early when points run out, leaving one free for the enchantable if the
