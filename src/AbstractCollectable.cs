@@ -15,7 +15,7 @@ public class AbstractCollectable : MonoBehaviour
 
     public virtual void Awake()
     {
-        this._transform = base.transform;
+        this._transform = transform;
         this._rotation = this._transform.localEulerAngles;
     }
 

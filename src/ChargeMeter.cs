@@ -43,8 +43,8 @@ public class ChargeMeter : MonoBehaviour
     /// </summary>
     public void init(Transform _tr)
     {
-        this._transform = base.transform;
-        this._go = base.gameObject;
+        this._transform = transform;
+        this._go = gameObject;
         this.bActive = false;
         this._go.SetActive(false);
 

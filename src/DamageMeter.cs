@@ -92,8 +92,8 @@ public class DamageMeter : MonoBehaviour
             this.mShownHP = this.mCurrentHP;
             this.oSlider.value = this.mShownHP;
 
-            this._transform = base.transform;
-            this._go = base.gameObject;
+            this._transform = transform;
+            this._go = gameObject;
             this.bActive = true;
             this._go.SetActive(true);
 

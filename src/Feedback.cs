@@ -36,10 +36,10 @@ public class Feedback : MonoBehaviour
         // Resets the timer so a reused popup gets its full time on screen again.
         this.mTimeDone = 0f;
 
-        this._transform = base.transform;
+        this._transform = transform;
 
         this.m_TransformRef = _tr;
-        base.transform.position = this.m_TransformRef.position + this.m_Offset;
+        transform.position = this.m_TransformRef.position + this.m_Offset;
 
         if (m_Label != null)
         {

@@ -11,8 +11,8 @@ public class JoustingTimeAdjust : MonoBehaviour
 
 	void Awake () 
     {
-        this.oAnim = base.gameObject.GetComponent<Animation>();
-        this.oAnims = base.gameObject.GetComponentsInChildren<Animation>();
+        this.oAnim = gameObject.GetComponent<Animation>();
+        this.oAnims = gameObject.GetComponentsInChildren<Animation>();
 	}
 
     /// <summary>
